@@ -1,0 +1,7 @@
+using UnityEngine;
+
+/// <summary>
+/// Holds no members and has no behaviour.
+/// </summary>
+public class Choice_History {
+}
