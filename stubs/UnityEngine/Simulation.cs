@@ -304,7 +304,7 @@ namespace UnityEngine
                 if (f.GetValue(c) != null) continue;
                 Type t = f.FieldType;
                 if (t == typeof(string)) f.SetValue(c, string.Empty);
-                else if (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>)) f.SetValue(c, Activator.CreateInstance(t));
+                else if (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>) && Serializable(t.GetGenericArguments()[0])) f.SetValue(c, Activator.CreateInstance(t));
                 else if (t.IsArray && IsSceneType(t.GetElementType()))
                 {
                     Array array = Array.CreateInstance(t.GetElementType(), ArrayLength);
@@ -313,6 +313,13 @@ namespace UnityEngine
                 }
                 else if (IsSceneType(t)) f.SetValue(c, SceneValue(c, f.Name, t));
             }
+        }
+
+        /// <summary>A list is deserialised only when its element type is one the engine serialises; a list of a
+        /// plain class without [Serializable] stays null, as in Unity.</summary>
+        static bool Serializable(Type t)
+        {
+            return t.IsSerializable || t.IsEnum || typeof(Object).IsAssignableFrom(t);
         }
 
         static bool IsSceneType(Type t)
