@@ -102,6 +102,7 @@ public class AlbumScene : BCScene
 
 		// The episode index reaches AlbumEndingScene.StartWithData under EPISODE_KEY.
 		BCSceneManager.Instance.Action (BCSceneManager.ACTION.ACTION_PUSH, "AlbumScene", "AlbumEndingScene", data);
+		Invoke ("_isActionBtn", 2.0f);
 		
 		Debug.Log("save episode "+episode_index);
 		
