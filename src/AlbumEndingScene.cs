@@ -58,7 +58,8 @@ public class AlbumEndingScene : Base
 	void settingUI (GameObject obj)
 	{
 		// Handlers are added again every time this runs, so after switching tabs one child object
-		// can hold several listeners; isActionIllBtn keeps one tap to one action.
+		// can hold several listeners; isActionIllBtn keeps one tap to one action. The ending button
+		// has no such guard, so its handler goes through EventDelegate.Add, which skips a copy.
 		Button_Illust = new GameObject[4];
 		for (int i = 0; i < 4; i++) {
 			GameObject obj_ = obj.transform.FindChild ("Illust_" + i).gameObject;
@@ -66,7 +67,7 @@ public class AlbumEndingScene : Base
 			Button_Illust [i].transform.FindChild ("Btn_Illust_" + i).GetComponent<UIButton> ().onClick.Add (eventDelegateTemplate (Button_Illust [i].transform.FindChild ("Btn_Illust_" + i).gameObject, "onClickIllust"));
 			if (i == 3) {
 				GameObject ending = Button_Illust [i].transform.FindChild ("Btn_Illust_3").FindChild ("Btn_Ending").gameObject;
-				ending.GetComponent<UIButton> ().onClick.Add (eventDelegateTemplate (ending, "onClickReadEndig"));
+				EventDelegate.Add (ending.GetComponent<UIButton> ().onClick, eventDelegateTemplate (ending, "onClickReadEndig"));
 			}
 		}
 		
