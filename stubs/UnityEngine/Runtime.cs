@@ -130,7 +130,7 @@ namespace UnityEngine
     {
         public string playing;
         public void Play(string stateName) { playing = stateName; }
-        internal override string Describe() { return playing == null ? null : "anim=" + playing + (enabled ? "" : " (off)"); }
+        internal override string Describe() { return playing == null && enabled ? null : "anim=" + playing + (enabled ? "" : " (off)"); }
     }
 
     public class ParticleSystem : Component
