@@ -13,7 +13,7 @@ static class Program
     /// ("Script" on the root, "child/path:Script" below it). Every prefab also carries the script of its name.</summary>
     static readonly Dictionary<string, string[]> SceneScripts = new Dictionary<string, string[]>
     {
-        ["Base"] = new[] { "BCSceneManager", "WWWManager", "UI_Top:Prefab_Button_Gem", "Object_First_Intro:Intro", "Object_First_Intro/Character:CharacterManager" },
+        ["Base"] = new[] { "BCSceneManager", "WWWManager", "UI_Top:Prefab_Button_Gem", "Object_First_Intro:Intro", "Object_First_Intro/Character:CharacterManager", "Choice_DB:Choice_DB" },
         ["MainScene"] = new[] { "Label_Gem:Prefab_Label_Gem" },
         ["EpisodeScene"] = new[] { "Prefab_Btn_EP:EP_Scale" },
         ["RoomScene"] = new[] { "Room", "Store", "SpecialDate", "SpecialPotion", "Prefab_Day:Day_Prefab", "Prefab_Love:Love_Prefab" },
