@@ -20,6 +20,10 @@ public abstract class UITweener : MonoBehaviour
 
     protected abstract void OnUpdate(float factor);
 
+    /// <summary>A tween on the root of an instantiated prefab plays when it comes alive, as a tween saved
+    /// enabled in a prefab does (the code only listens for its end, e.g. the love-point heart).</summary>
+    void Awake() { if (gameObject.instantiated) enabled = true; }
+
     public void PlayForward() { Play(1f); }
     public void PlayReverse() { Play(-1f); }
 

@@ -117,6 +117,8 @@ namespace UnityEngine
     {
         internal readonly List<Component> components = new List<Component>();
         internal bool live;
+        /// <summary>The root of an Instantiate copy (a prefab brought to life).</summary>
+        internal bool instantiated;
         bool mActive = true;
         readonly Transform mTransform;
 

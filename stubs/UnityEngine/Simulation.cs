@@ -384,6 +384,7 @@ namespace UnityEngine
             List<Component[]> pairs = new List<Component[]>();
             GameObject copy = CloneTree(original, null, map, pairs);
             copy.name = original.name + "(Clone)";
+            copy.instantiated = true;
             foreach (Component[] pair in pairs) CopyFields(pair[0], pair[1], map);
             roots.Add(copy);
             if (copy.activeSelf) Activate(copy);
