@@ -2600,7 +2600,7 @@ public class IngameScene : Base
 	private void callLayout(xmlData _data)
 	{
 		
-		if(!_data.name.Equals(string.Empty) || !_data.name.Equals("해설") )
+		if(!_data.name.Equals(string.Empty) && !_data.name.Equals("해설") )
 		{
 			startAlpha(mLabel_Call_Name.gameObject, 0.5f, 0f, 1f);
 			mLabel_Call_Name.text = _data.name;
