@@ -4,7 +4,6 @@
 // the save folder's prefs.txt before the run (keys from src/UserInfoManager.cs, bools as ints 0/1).
 using System.IO;
 using System.Linq;
-using System.Text.RegularExpressions;
 using Xunit;
 
 public class AlbumAndMiscTests : IClassFixture<Server>
@@ -12,12 +11,7 @@ public class AlbumAndMiscTests : IClassFixture<Server>
     readonly Server server;
     public AlbumAndMiscTests(Server server) { this.server = server; }
 
-    /// <summary>Writes saves as the game stores them (ints and strings), as if earned by playing.</summary>
-    static void Seed(Player player, params string[] intKeys)
-    {
-        File.WriteAllLines(Path.Combine(player.SaveDir, "prefs.txt"),
-            intKeys.Select(k => k + "\tI\t1").Concat(new[] { "day_check\tS\t2026-12-13" }));
-    }
+    const string Today = "day_check=2026-12-13";
 
     /// <summary>The lines of the first object of that name in a tree and of everything below it.</summary>
     static string Block(string screen, string name)
@@ -29,15 +23,13 @@ public class AlbumAndMiscTests : IClassFixture<Server>
         return string.Join("\n", lines.Skip(start).TakeWhile((l, i) => i == 0 || l.Length - l.TrimStart().Length > depth));
     }
 
-    static int Count(string text, string what) { return Regex.Matches(text, Regex.Escape(what)).Count; }
-
     [Fact]
     public void AlbumShowsReachedEndingsAndIllustrationsSharesOnceAndReplaysAnEnding()
     {
         using (Player player = new Player(server))
         {
             // Episode 1 open and downloaded; heroine 1 (Dahin): ending reached, first illustration saved.
-            Seed(player, "open_episode_0", "download0", "ending__0_1", "save_illustillust_ep_0_1_0");
+            player.Seed(Today, "open_episode_0", "download0", "ending__0_1", "save_illustillust_ep_0_1_0");
             string output = player.Run("call Intro.onMoveMainScene", "wait 1", "call MainScene.onClickMainButton Button_Album", "wait 1",
                 "tree", "click EP_1/bg", "click EP_0/bg", "wait 2",
                 "call AlbumEndingScene.onClickTopToggle Toggle_Dahin", "wait 1", "tree",
@@ -75,7 +67,7 @@ public class AlbumAndMiscTests : IClassFixture<Server>
             Assert.Equal("6", player.Pref("gem"));
             Assert.Equal("1", player.Pref("save_illust_shareillust_ep_0_1_0Twitter_Illust"));
 
-            Assert.Equal(1, Count(output, "ACTION_PUSHFORADD IngameScene"));
+            Assert.Equal(1, Player.Count(output, "ACTION_PUSHFORADD IngameScene"));
             Assert.Contains("INGAME_INDEX_INFO : Replay_Ending_0_1", output);
             Assert.Contains("나 사실 너 좋아해.", screens[4]);
             Assert.Contains("AlbumEndingScene [AlbumEndingScene]", screens[4]);
@@ -83,7 +75,7 @@ public class AlbumAndMiscTests : IClassFixture<Server>
             Assert.Contains("AlbumEndingScene [AlbumEndingScene]", screens[5]);
 
             Assert.Contains("AlbumEndingScene [AlbumEndingScene]", screens[6]);
-            Assert.Equal(2, Count(output, "ACTION_PUSH AlbumScene -> AlbumEndingScene"));
+            Assert.Equal(2, Player.Count(output, "ACTION_PUSH AlbumScene -> AlbumEndingScene"));
         }
     }
 
@@ -92,7 +84,7 @@ public class AlbumAndMiscTests : IClassFixture<Server>
     {
         using (Player player = new Player(server))
         {
-            Seed(player, "open_episode_0", "open_episode_1", "download0");
+            player.Seed(Today, "open_episode_0", "open_episode_1", "download0");
             string output = player.Run("call Intro.onMoveMainScene", "wait 1", "call MainScene.onClickMainButton Button_Album", "wait 1",
                 "click EP_1/bg", "wait 1", "back", "wait 1", "tree",
                 "call Popup_DownLoad.onClickDownYesNo Button_No", "wait 1", "click EP_0/bg", "wait 2",
@@ -101,7 +93,7 @@ public class AlbumAndMiscTests : IClassFixture<Server>
             // Open but not downloaded: the download question, which the back key does not close.
             Assert.Contains("Popup_DownLoad", Block(screens[1], "AlbumScene"));
             Assert.Null(player.Pref("download1"));
-            Assert.Equal(2, Count(output, "not save Ending"));
+            Assert.Equal(2, Player.Count(output, "not save Ending"));
             Assert.DoesNotContain("IngameScene", output);
             Assert.DoesNotContain("Popup_Illust_MiniCut", screens[2]);
         }
@@ -138,7 +130,7 @@ public class AlbumAndMiscTests : IClassFixture<Server>
             Assert.DoesNotContain("RoomScene", s[8]);
             Assert.Contains("MainScene [MainScene]", s[9]);
             Assert.DoesNotContain("EpisodeScene", s[9]);
-            Assert.Equal(1, Count(output, "end ad requested"));
+            Assert.Equal(1, Player.Count(output, "end ad requested"));
         }
     }
 
@@ -150,9 +142,9 @@ public class AlbumAndMiscTests : IClassFixture<Server>
             string output = player.RunScene("VideoAdsSample", "tree", "gui Show VideoAds", "gui Show UnityAds", "gui Show AdColony",
                 "gui Show Nothing", "wait 1");
             Assert.Contains("VideoAdsSample [VideoAdsSample, BecomeVideoAds]", output);
-            Assert.Equal(2, Count(output, "[UnityAds] Show"));
+            Assert.Equal(2, Player.Count(output, "[UnityAds] Show"));
             Assert.Contains("[AdColony] ShowV4VC", output);
-            Assert.Equal(3, Count(output, "\nBecomeVideoAdsFinished"));
+            Assert.Equal(3, Player.Count(output, "\nBecomeVideoAdsFinished"));
             Assert.DoesNotContain("BecomeVideoAdsFinished", output.Substring(output.IndexOf("> gui Show Nothing")));
         }
     }

@@ -84,6 +84,23 @@ public sealed class Player : IDisposable
         }
     }
 
+    /// <summary>Writes saves before a run, for progress a test does not play through: "key" (true),
+    /// "key=number" or "key=text", stored as the game stores them.</summary>
+    public void Seed(params string[] saves)
+    {
+        File.AppendAllLines(Path.Combine(SaveDir, "prefs.txt"), saves.Select(kv => kv.Contains('=') ? kv : kv + "=1").Select(kv =>
+        {
+            string[] p = kv.Split(new[] { '=' }, 2);
+            int number;
+            return p[0] + (int.TryParse(p[1], out number) ? "\tI\t" : "\tS\t") + p[1];
+        }));
+    }
+
+    /// <summary>The screens that the tree commands printed, split off the output (index 0: before the first).</summary>
+    public static string[] Screens(string output) { return output.Split("> tree"); }
+
+    public static int Count(string text, string part) { return System.Text.RegularExpressions.Regex.Matches(text, System.Text.RegularExpressions.Regex.Escape(part)).Count; }
+
     /// <summary>The saves as the game left them.</summary>
     public Dictionary<string, string> Prefs()
     {

@@ -3,7 +3,6 @@
 // already played, and 200 gems - more than a new player can earn in a few steps (5 daily + 50 coupon +
 // 5 videos). The special-day cards are pressed through the button path the code parses
 // (card name + 1-based number, e.g. mDatePresent2/bg/Button/Buy).
-using System.IO;
 using System.Linq;
 using Xunit;
 
@@ -20,9 +19,9 @@ public class StoreTests : IClassFixture<Server>
     Player Seeded(int day, int gems)
     {
         Player player = new Player(server);
-        string[] lines = { "day_check\tS\t2026-12-13", "download0\tI\t1", "intro_0\tI\t1", "open_episode_0\tI\t1", "buy_closer0\tI\t1",
-            "equip_closer0\tI\t1", "save_episode_index\tI\t0", "gem\tI\t" + gems, "save_story_index__0\tI\t" + day };
-        File.WriteAllLines(Path.Combine(player.SaveDir, "prefs.txt"), lines.Concat(Enumerable.Range(0, day).Select(d => "save_story_0_" + d + "\tI\t1")));
+        player.Seed("day_check=2026-12-13", "download0", "intro_0", "open_episode_0", "buy_closer0", "equip_closer0", "save_episode_index=0",
+            "gem=" + gems, "save_story_index__0=" + day);
+        player.Seed(Enumerable.Range(0, day).Select(d => "save_story_0_" + d).ToArray());
         return player;
     }
 

@@ -1,6 +1,5 @@
 // Jobs 6-11 through the host: the episode list and download, the intro, the room, playing days
 // (choices, chat, call, illustration, affection, magnifier, skip) and the endings.
-using System.IO;
 using System.Linq;
 using Xunit;
 
@@ -22,14 +21,6 @@ public class StoryTests : IClassFixture<Server>
         return parts.SelectMany(p => p as string[] ?? new[] { (string)p }).ToArray();
     }
 
-    static string[] Screens(string output) { return output.Split("> tree"); }
-
-    /// <summary>Saves set before a run, for progress the game only reaches through other jobs.</summary>
-    static void Seed(Player player, params string[] keyValues)
-    {
-        File.AppendAllLines(Path.Combine(player.SaveDir, "prefs.txt"), keyValues.Select(kv => kv.Replace("=", "\tI\t")));
-    }
-
     [Fact]
     public void EpisodeListOffersTheDownloadAndSavesIt()
     {
@@ -38,7 +29,7 @@ public class StoryTests : IClassFixture<Server>
             string output = player.Run(Cmds(Title, "tree", "call EpisodeScene.onClickEpButton EP_1", "wait 1", "tree",
                 "call EpisodeScene.onClickEpButton EP_0", "wait 1", "call Popup_DownLoad.onClickDownYesNo Button_No", "wait 1", "tree",
                 "call EpisodeScene.onClickEpButton EP_0", "wait 1", "call Popup_DownLoad.onClickDownYesNo Button_Yes", "wait 0.6", "tree", "wait 2", "tree"));
-            string[] s = Screens(output);
+            string[] s = Player.Screens(output);
             Assert.Contains("Label_EP_Title \"3월, 새 학기\"", s[1]);
             Assert.Contains("Sprite_EP sprite=Image/Episode/p14_img_episode1\n", s[1]);
             Assert.Contains("Label \"EP1 클리어 후 오픈\"", s[1]);
@@ -65,7 +56,7 @@ public class StoryTests : IClassFixture<Server>
             string output = player.Run(Cmds(Title, "call EpisodeScene.onClickEpButton EP_0", "wait 1",
                 "call Popup_DownLoad.onClickDownYesNo Button_Yes", "wait 3", "tree"));
             Assert.Contains("assetBundle download error : http://cdn.gamestudio.example/Kimchangsik/Android/photo_0", output);
-            Assert.Contains("mLabel_Cnt \"0 / 4\"", Screens(output)[1]);
+            Assert.Contains("mLabel_Cnt \"0 / 4\"", Player.Screens(output)[1]);
             Assert.DoesNotContain("다운로드가 완료되었습니다", output);
             Assert.Null(player.Pref("download0"));
         }
@@ -88,7 +79,7 @@ public class StoryTests : IClassFixture<Server>
                 "call IngameScene.onClickKakaoList", "wait 0.5", "call IngameScene.onClickCall", "wait 0.5", "call IngameScene.onClickCall", "wait 0.5", "tree",
                 "call IngameScene.onClickCall", "wait 0.5", Tap, "wait 5.5", "tree", "call Popup_Illust_MiniCut.onClickOK", "wait 2", Tap, "wait 3", "tree",
                 "wait 6", "tree"));
-            string[] s = Screens(output);
+            string[] s = Player.Screens(output);
             // intro: its end saves the flag, buys and wears closer 0, and the room opens over the list
             Assert.Contains("INGAME_INDEX_INFO : Intro_0", output);
             Assert.Contains("BCSceneManager ACTION_INSERT EpisodeScene -> RoomScene", output);
@@ -129,7 +120,7 @@ public class StoryTests : IClassFixture<Server>
                 "call Popup_Illust_MiniCut.onClickOK", "wait 9", StartDay, Tap, "wait 0.5", Tap, "wait 1",
                 "call IngameScene.onClickDefalutChoice Choice_2", "wait 2", Tap, "wait 0.5", Tap, "wait 9", "tree",
                 "call Popup_Review.onClickReview", "pause", "resume", "wait 0.5", "call Popup_Review.onClickReview", "wait 1", "tree"));
-            s = Screens(output);
+            s = Player.Screens(output);
             Assert.DoesNotContain("RoomScene    index : 2", output);
             Assert.Contains("_day sprite=p15_btn_day_2_x\n              Select", s[1]);
             Assert.Contains("INGAME_INDEX_INFO : 0_1", output);
@@ -149,11 +140,11 @@ public class StoryTests : IClassFixture<Server>
     {
         using (Player player = new Player(server))
         {
-            Seed(player, "gem=50");
+            player.Seed("gem=50");
             string output = player.Run(Cmds(Title, DownloadAndIntro, StartDay, "wait 4", Tap, "wait 0.5", Tap, "wait 1", "tree",
                 "call IngameScene.onClickGlass", "wait 1", "call Popup_Glass.onClickBuyGlass Button_Yes", "wait 1", "tree",
                 "call IngameScene.onClickDefalutChoice Choice_0", "wait 2"));
-            string[] s = Screens(output);
+            string[] s = Player.Screens(output);
             Assert.Contains("mBtn_Choice_Defalut_0 button=Image/Choice/p05_btn_talk\n", s[1]);
             Assert.Contains("mBtn_Glass", s[1]);
             Assert.Contains("mBtn_Choice_Defalut_0 button=Image/Choice/p05_btn_talk_hint", s[2]);
@@ -174,14 +165,14 @@ public class StoryTests : IClassFixture<Server>
             string[] lastDay = { "save_story_0_0=1", "save_story_0_1=1", "save_story_0_2=1", "save_story_0_3=1", "save_story_0_4=1",
                 "save_story_0_5=1", "save_story_0_6=1", "save_story_index__0=7", "save_love0_0=35" };
             // closer 3 bought: +20 to every heroine
-            Seed(player, lastDay.Concat(new[] { "buy_closer3=1" }).ToArray());
+            player.Seed(lastDay.Concat(new[] { "buy_closer3=1" }).ToArray());
             string[] toEnding = { Tap, "wait 0.5", Tap, "wait 1", "call IngameScene.onClickDefalutChoice Choice_1", "wait 2", Tap, "wait 0.5", Tap, "wait 1" };
             string output = player.Run(Cmds(Title, DownloadAndIntro, "tree", StartDay, toEnding, "tree",
                 "call IngameScene.onClickEndingChoice Choice_0", "wait 2", Tap, "wait 0.5", Tap, "wait 5.5",
                 "call Popup_Illust_MiniCut.onClickOK", "wait 2", Tap, "wait 1", "tree",
                 "call Popup_Ending_.onClickEvent Twitter", "wait 1", "call Popup_Ending_.onClickEvent Twitter", "wait 1",
                 "call Popup_Ending_.onClickEvent Back", "wait 2", "tree"));
-            string[] s = Screens(output);
+            string[] s = Player.Screens(output);
             Assert.Contains("_day sprite=p15_btn_day_7\n", s[1]);
             Assert.Contains("_day sprite=p15_btn_day_8_x\n              Select", s[1]);
             Assert.Contains("Label_Percent \"55%\"", s[1]);
@@ -201,12 +192,12 @@ public class StoryTests : IClassFixture<Server>
             Assert.Equal("-1", player.Pref("save_select_button_0_7_0"));
 
             // the next episode is open; a cleared episode offers skip; the solo ending (Choice_3) shows Popup_Ending
-            Seed(player, lastDay);
+            player.Seed(lastDay);
             output = player.Run(Cmds(Title, "tree", "call EpisodeScene.onClickEpButton EP_0", "wait 4", StartDay, "tree",
                 "call IngameScene.onClickSkip", "wait 1", "tree", "call IngameScene.onClickDefalutChoice Choice_0", "wait 2", Tap, "wait 0.5", Tap, "wait 1",
                 "call IngameScene.onClickEndingChoice Choice_3", "wait 2", Tap, "wait 0.5", "call IngameScene.onClickTalkExplain mTalkBox_Explain", "wait 1", "tree",
                 "call Popup_Ending.onClickEndingOk", "wait 1", "tree"));
-            s = Screens(output);
+            s = Player.Screens(output);
             Assert.Contains("Sprite_EP sprite=Image/Episode/p14_img_episode2", s[1]);
             Assert.DoesNotContain("EP1 클리어 후 오픈", s[1]);
             Assert.Contains("mBtn_Skip", s[2]);

@@ -1,7 +1,6 @@
 // Jobs 1-5: the title menu, the daily gem reward, sound on/off, coupons and the gem shop, driven through the host.
 using System.IO;
 using System.Linq;
-using System.Text.RegularExpressions;
 using Xunit;
 
 public class TitleAndShopTests : IClassFixture<Server>
@@ -10,10 +9,6 @@ public class TitleAndShopTests : IClassFixture<Server>
     public TitleAndShopTests(Server server) { this.server = server; }
 
     const string Title = "call Intro.onMoveMainScene";
-
-    static string[] Screens(string output) { return output.Split("> tree"); }
-
-    static int Count(string text, string part) { return Regex.Matches(text, Regex.Escape(part)).Count; }
 
     [Fact]
     public void TitleButtonsOpenTheirScenesAndPopups()
@@ -26,7 +21,7 @@ public class TitleAndShopTests : IClassFixture<Server>
                 "call MainScene.onClickMainButton Button_Coupon", "wait 1", "tree", "back", "wait 1",
                 "call MainScene.onClickMainButton Button_Event", "wait 1", "tree", "back", "wait 1",
                 "call MainScene.onClickAccount", "back");
-            string[] s = Screens(output);
+            string[] s = Player.Screens(output);
             Assert.Contains("MainScene [MainScene]", s[1]);
             Assert.DoesNotContain("UI_Top [Prefab_Button_Gem]", s[1]);
             Assert.DoesNotContain("Object_First_Intro [Intro]", s[1]);
@@ -87,12 +82,12 @@ public class TitleAndShopTests : IClassFixture<Server>
         using (Player player = new Player(server))
         {
             string off = player.Run(Title, "wait 1", "call MainScene.onClickMainButton Button_BGM", "tree");
-            Assert.Contains("Button_BGM button=btn_sound_off", Screens(off)[1]);
+            Assert.Contains("Button_BGM button=btn_sound_off", Player.Screens(off)[1]);
             Assert.Contains("[Audio] StopAll", off.Split("Button_BGM")[1]);
             Assert.Equal("1", player.Pref("sound_on_off"));
 
             string restart = player.Run(Title, "wait 1", "tree", "call MainScene.onClickMainButton Button_BGM", "tree");
-            string[] s = Screens(restart);
+            string[] s = Player.Screens(restart);
             Assert.Contains("Button_BGM button=btn_sound_off", s[1]);
             Assert.DoesNotContain("PlayMusic", s[0]);
             Assert.Contains("Button_BGM button=btn_sound\n", s[2]);
@@ -114,7 +109,7 @@ public class TitleAndShopTests : IClassFixture<Server>
                     "call Popup_Text_Defalut.onClickClose", "call Popup_Coupon.onClickCoupon Button_Close", "wait 1" })
                 .Concat(coupon("ABCD-123")).Concat(coupon("ZZZZ-9999-XXXX")).Concat(coupon("GEMS0050GIFT"))
                 .Concat(new[] { "call Popup_Coupon_Reward.onClickClose", "wait 1" }).Concat(coupon("TEST-CODE-0001")).ToArray());
-            string[] s = Screens(output);
+            string[] s = Player.Screens(output);
             Assert.Contains("쿠폰번호가 잘못 입력되었습니다.", s[1]);
             Assert.DoesNotContain("Popup_Text_Defalut", s[2]);
             Assert.Contains("Popup_Coupon(Clone)", s[2]);
@@ -128,7 +123,7 @@ public class TitleAndShopTests : IClassFixture<Server>
             Assert.Contains("Label_Gold \"55\"", s[6]);
             Assert.DoesNotContain("    Button_Coupon\n", s[6]);
             Assert.Contains("이미 등록된 쿠폰번호입니다.", s[7]);
-            Assert.Equal(1, Count(output, "유저아이디 생성"));
+            Assert.Equal(1, Player.Count(output, "유저아이디 생성"));
             Assert.Equal("55", player.Pref("gem"));
             Assert.Equal("1", player.Pref("coupon"));
             Assert.Equal("1", player.Pref("save_buy_glass_0"));
@@ -147,7 +142,7 @@ public class TitleAndShopTests : IClassFixture<Server>
             Assert.NotNull(player.Pref("coupon_user_id"));
             own.Dispose();
             string output = player.Run(coupon);
-            Assert.Contains("인터넷에 연결할 수 없습니다.", Screens(output)[1]);
+            Assert.Contains("인터넷에 연결할 수 없습니다.", Player.Screens(output)[1]);
             Assert.Null(player.Pref("coupon"));
         }
     }
@@ -164,14 +159,14 @@ public class TitleAndShopTests : IClassFixture<Server>
                 .Concat(videos).Concat(new[] { "tree", "call Popup_Gem.onClickGoldFree Free_5",
                 "call Popup_Gem.onClickGoldFree Free_1", "call Popup_Gem.onClickGoldFree Free_4",
                 "call Popup_Gem.onClickInapp Inapp_1", "call Popup_Gem.onClickInapp Inapp_3", "tree" }).ToArray());
-            string[] s = Screens(output);
+            string[] s = Player.Screens(output);
             Assert.Contains("[Twitter] posted:", s[0]);
             Assert.Contains("[OpenURL] https://twitter.example/studio", s[0]);
             Assert.Contains("Label_Gold \"8\"", s[1]);
             Assert.Contains("mButton_Event_On_0", s[1]);
             Assert.Contains("mButton_Event_1\n", s[1]);
             Assert.Contains("Label_Gold \"11\"", s[2]);
-            Assert.Equal(2, Count(output, "3 보석을 획득하였습니다!"));
+            Assert.Equal(2, Player.Count(output, "3 보석을 획득하였습니다!"));
             Assert.Contains("Label_Video_Cnt \"5/5\"", s[3]);
             Assert.Contains("Label_Gold \"16\"", s[3]);
             Assert.Contains("[Toast] 비디오광고는 하루에 5번만 시청할 수 있습니다.", s[3]);
@@ -195,7 +190,7 @@ public class TitleAndShopTests : IClassFixture<Server>
                 "call MainScene.onClickMainButton Button_Event", "wait 1", "back", "wait 1", "tree",
                 "call MainScene.onClickMainButton Button_Event", "wait 1", "call Popup_Gem.onClickInapp Inapp_2",
                 "call Popup_Gem.onClickClose", "wait 1", "tree");
-            string[] s = Screens(output);
+            string[] s = Player.Screens(output);
             Assert.Contains("Popup_Move_Offerwall(Clone)", s[1]);
             Assert.Contains("추천 앱을 받고, 무료로 보석을 충전하세요!", s[1]);
             Assert.DoesNotContain("Popup_Gem(Clone)", s[1]);
@@ -214,7 +209,7 @@ public class TitleAndShopTests : IClassFixture<Server>
                 "call EpisodeScene.onClickEpButton EP_0", "wait 3", "call RoomScene.onClickStore", "wait 3",
                 "call Store.onClickCloserBuy Button_Buy", "wait 1", "tree",
                 "call Popup_Move_Offerwall.onClickYesNo Button_Yes", "wait 1", "tree");
-            s = Screens(store);
+            s = Player.Screens(store);
             Assert.Contains("보석이 부족합니다.", s[1]);
             Assert.Contains("Popup_Gem(Clone)", s[2]);
             Assert.Contains("Toggle_Inapp toggle=on", s[2]);
