@@ -101,6 +101,7 @@ namespace UnityEngine
         /// <summary>Runs one frame of simulated time.</summary>
         public static void Frame()
         {
+            DestroyQueued(); // what a host command destroyed goes at the end of its frame, before the next Start
             WWW.FinishPending();
             FrameCount++;
             Time.time = FrameCount * FrameTime;
