@@ -36,16 +36,12 @@ namespace UnityEngine
                 GameObject copy = Simulation.Clone(c.gameObject);
                 return copy.components[c.gameObject.components.IndexOf(c)];
             }
-            if (original is GameObject g) return Simulation.Clone(g);
-            Object clone = (Object)original.MemberwiseClone();
-            clone.name = original.name + "(Clone)";
-            return clone;
+            return Simulation.Clone((GameObject)original);
         }
 
         public static void Destroy(Object obj) { Simulation.QueueDestroy(obj); }
 
         public static Object FindObjectOfType(Type type) { return Simulation.Find(type, false); }
-        public static T FindObjectOfType<T>() where T : Object { return (T)(Object)Simulation.Find(typeof(T), false); }
     }
 
     public class ScriptableObject : Object { }
@@ -88,8 +84,6 @@ namespace UnityEngine
         internal bool awoken, started;
         internal readonly List<Coroutine> coroutines = new List<Coroutine>();
 
-        public Coroutine StartCoroutine(IEnumerator<object> routine) { return StartCoroutine((System.Collections.IEnumerator)routine); }
-
         public Coroutine StartCoroutine(System.Collections.IEnumerator routine)
         {
             if (!gameObject.activeInHierarchy)
@@ -110,7 +104,6 @@ namespace UnityEngine
         public void Invoke(string methodName, float time) { Simulation.Schedule(this, methodName, time, -1f); }
         public void InvokeRepeating(string methodName, float time, float repeatRate) { Simulation.Schedule(this, methodName, time, repeatRate); }
         public void CancelInvoke(string methodName) { Simulation.CancelInvoke(this, methodName); }
-        public void CancelInvoke() { Simulation.CancelInvoke(this, null); }
     }
 
     public sealed class GameObject : Object
@@ -197,8 +190,6 @@ namespace UnityEngine
         public Vector3 localPosition { get; set; }
         public Vector3 localScale { get; set; } = Vector3.one;
         public Quaternion localRotation { get; set; } = Quaternion.identity;
-        public int childCount { get { return children.Count; } }
-        public Transform GetChild(int index) { return children[index]; }
 
         public Transform parent
         {

@@ -28,14 +28,11 @@ namespace UnityEngine
 
     public static class Application
     {
-        /// <summary>Every URL the game asked the phone to open, in order.</summary>
-        public static readonly List<string> openedURLs = new List<string>();
         public static RuntimePlatform platform { get { return RuntimePlatform.Android; } }
         public static string persistentDataPath { get { return PlayerPrefs.Folder; } }
 
         public static void OpenURL(string url)
         {
-            openedURLs.Add(url);
             Simulation.Write("[OpenURL] " + url);
         }
     }
@@ -80,7 +77,7 @@ namespace UnityEngine
                     string[] p = line.Split('\t');
                     if (p.Length < 3) continue;
                     string v = p[2].Replace("\\n", "\n").Replace("\\t", "\t").Replace("\\\\", "\\");
-                    values[p[0]] = p[1] == "I" ? int.Parse(v) : p[1] == "F" ? float.Parse(v, System.Globalization.CultureInfo.InvariantCulture) : (object)v;
+                    values[p[0]] = p[1] == "I" ? int.Parse(v) : (object)v;
                 }
                 return values;
             }
@@ -95,19 +92,14 @@ namespace UnityEngine
         public static void Save()
         {
             Directory.CreateDirectory(Folder);
-            File.WriteAllLines(FilePath, Values.Select(kv => kv.Key + "\t" + (kv.Value is int ? "I" : kv.Value is float ? "F" : "S") + "\t"
+            File.WriteAllLines(FilePath, Values.Select(kv => kv.Key + "\t" + (kv.Value is int ? "I" : "S") + "\t"
                 + Convert.ToString(kv.Value, System.Globalization.CultureInfo.InvariantCulture).Replace("\\", "\\\\").Replace("\n", "\\n").Replace("\t", "\\t")));
         }
 
         public static int GetInt(string key, int defaultValue = 0) { return Values.TryGetValue(key, out object v) && v is int i ? i : defaultValue; }
-        public static float GetFloat(string key, float defaultValue = 0f) { return Values.TryGetValue(key, out object v) && v is float f ? f : defaultValue; }
         public static string GetString(string key, string defaultValue = "") { return Values.TryGetValue(key, out object v) && v is string s ? s : defaultValue; }
         public static void SetInt(string key, int value) { Set(key, value); }
-        public static void SetFloat(string key, float value) { Set(key, value); }
         public static void SetString(string key, string value) { Set(key, value ?? string.Empty); }
-        public static bool HasKey(string key) { return Values.ContainsKey(key); }
-        public static void DeleteKey(string key) { Values.Remove(key); Save(); }
-        public static void DeleteAll() { Values.Clear(); Save(); }
 
         /// <summary>Every save as "key = value" lines, sorted (the host's prefs command).</summary>
         public static string Dump()
@@ -136,8 +128,7 @@ namespace UnityEngine
     public class ParticleSystem : Component
     {
         public bool playOnAwake { get; set; }
-        public bool isPlaying { get; private set; }
-        public void Play() { isPlaying = true; }
+        public void Play() { }
     }
 
     public class Collider2D : Behaviour { }

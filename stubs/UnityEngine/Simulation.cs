@@ -185,7 +185,7 @@ namespace UnityEngine
 
         internal static void CancelInvoke(MonoBehaviour target, string method)
         {
-            invokes.RemoveAll(i => i.target == target && (method == null || i.method == method));
+            invokes.RemoveAll(i => i.target == target && i.method == method);
         }
 
         /// <summary>Calls a message method (any visibility) if the script has it, logging what it throws as Unity does.</summary>
