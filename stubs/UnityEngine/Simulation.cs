@@ -284,7 +284,7 @@ namespace UnityEngine
         /// <summary>The first live component of that type; inactive objects too when asked.</summary>
         internal static Component Find(Type type, bool includeInactive)
         {
-            return LiveObjects().Where(g => (includeInactive || g.activeInHierarchy) && !destroyQueue.Contains(g))
+            return LiveObjects().Where(g => (includeInactive || g.activeInHierarchy))
                 .SelectMany(g => g.components).FirstOrDefault(c => type.IsInstanceOfType(c) && !c.destroyed);
         }
 
