@@ -13,7 +13,12 @@ public class StoreTests : IClassFixture<Server>
 
     static readonly string[] ToRoom = { "call Intro.onMoveMainScene", "wait 2", "call MainScene.onClickMainButton Button_Start", "wait 1",
         "call EpisodeScene.onClickEpButton EP_0", "wait 4" };
-    static readonly string[] ToSpecialDay = ToRoom.Concat(new[] { "call Room.onClickStory", "wait 1.5", "call Store.onClickNowStart" }).ToArray();
+    static readonly string[] StartDay = { "call Room.onClickStory", "wait 1.5", "call Store.onClickNowStart" };
+    static readonly string[] ToSpecialDay = ToRoom.Concat(StartDay).ToArray();
+    /// <summary>Plays the story day before a special day (3 or 5) to its end, back in the room, as a player reaches the give-up.</summary>
+    static readonly string[] PlayDay = StartDay.Concat(new[] { "wait 3", "call IngameScene.onClickTalkWidget", "wait 2", "call IngameScene.onClickTalkWidget",
+        "wait 2", "call IngameScene.onClickTalkWidget", "wait 2", "call IngameScene.onClickDefalutChoice Choice_0", "wait 2",
+        "call IngameScene.onClickTalkWidget", "wait 2", "call IngameScene.onClickTalkWidget", "wait 5" }).ToArray();
 
     /// <summary>A player whose episode 1 intro is seen and whose days before <paramref name="day"/> are played.</summary>
     Player Seeded(int day, int gems)
@@ -142,10 +147,10 @@ public class StoreTests : IClassFixture<Server>
     [Fact]
     public void SpecialDateGivenUpWithOrWithoutAPresent()
     {
-        using (Player none = Seeded(4, 10))
-        using (Player bought = Seeded(4, 200))
+        using (Player none = Seeded(3, 10))
+        using (Player bought = Seeded(3, 200))
         {
-            string[] s = Run(none, ToSpecialDay, new[] { "wait 3", "call SpecialDate.onClickBuy mDatePresent1/bg/Button/Buy", "wait 1",
+            string[] s = Run(none, ToRoom, PlayDay, StartDay, new[] { "wait 3", "call SpecialDate.onClickBuy mDatePresent1/bg/Button/Buy", "wait 1",
                 "call Popup_Date_Buy.onClickBuy Button_Yes", "wait 1", "tree",
                 "call SpecialDate.onClickGiveup", "wait 1", "tree",
                 "call Popup_Room_DateTry.onClickCloseTry Button_Close", "wait 4", "tree" });
@@ -157,10 +162,11 @@ public class StoreTests : IClassFixture<Server>
             Assert.DoesNotContain("Popup_Date_Try", s[3]);
             Assert.DoesNotContain(" Panel_SpecailDate\n", s[3]);
             Assert.Contains("_day sprite=p15_btn_day_5\n", s[3]);
+            Assert.Equal("1", none.Pref("save_story_0_3"));
             Assert.Equal("1", none.Pref("save_story_0_4"));
             Assert.Equal("5", none.Pref("save_story_index__0"));
 
-            s = Run(bought, ToSpecialDay, new[] { "wait 3", "call SpecialDate.onClickBuy mDatePresent3/bg/Button/Buy", "wait 1",
+            s = Run(bought, ToRoom, PlayDay, StartDay, new[] { "wait 3", "call SpecialDate.onClickBuy mDatePresent3/bg/Button/Buy", "wait 1",
                 "call Popup_Date_Buy.onClickBuy Button_Yes", "wait 1", "call Popup_Buy_Confirm.onClickOK", "wait 1",
                 "call SpecialDate.onClickGiveup", "wait 4", "tree" });
             // With a present bought, giving up needs no question: the day is done and the room is back.
@@ -206,7 +212,7 @@ public class StoreTests : IClassFixture<Server>
     public void SpecialPotionTalkThenBuyStoryOrGiveUp()
     {
         using (Player buyer = Seeded(6, 200))
-        using (Player quitter = Seeded(6, 200))
+        using (Player quitter = Seeded(5, 200))
         {
             string[] talk = Enumerable.Range(0, 4).SelectMany(i => new[] { "call SpecialPotion.onClickTalkWidget", "wait 1.5" }).ToArray();
             string[] s = Run(buyer, ToSpecialDay, new[] { "wait 3", "tree" }, talk, new[] { "tree",
@@ -228,11 +234,12 @@ public class StoreTests : IClassFixture<Server>
             Assert.Contains("INGAME_INDEX_INFO : 0_6_1", Output);
             Assert.Contains("IngameScene [IngameScene]", s[4]);
 
-            s = Run(quitter, ToSpecialDay, new[] { "wait 3" }, talk, new[] { "call SpecialPotion.onClickBeforeGiveup", "wait 1", "tree",
+            s = Run(quitter, ToRoom, PlayDay, StartDay, new[] { "wait 3" }, talk, new[] { "call SpecialPotion.onClickBeforeGiveup", "wait 1", "tree",
                 "call Popup_Room_DateTry.onClickCloseTry Button_Close", "wait 4", "tree" });
             Assert.Contains("Popup_Date_Try(Clone) [Popup_Room_DateTry]", s[1]);
             Assert.DoesNotContain(" Panel_SpecialPotion\n", s[2]);
             Assert.Contains("_day sprite=p15_btn_day_7\n", s[2]);
+            Assert.Equal("1", quitter.Pref("save_story_0_5"));
             Assert.Equal("1", quitter.Pref("save_story_0_6"));
             Assert.Equal("7", quitter.Pref("save_story_index__0"));
             Assert.Null(quitter.Pref("save_potion__0"));

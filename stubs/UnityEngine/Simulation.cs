@@ -234,11 +234,16 @@ namespace UnityEngine
         internal static void Deactivate(GameObject root)
         {
             foreach (GameObject g in root.SelfAndDescendants().ToList())
+            {
+                // The root was active until now; below it, what was active in the hierarchy with it.
+                bool wasActive = true;
+                for (GameObject a = g; a != root; a = a.transform.parent.go) wasActive &= a.activeSelf;
                 foreach (MonoBehaviour mb in g.components.OfType<MonoBehaviour>().ToList())
                 {
-                    if (mb.awoken && mb.enabled && mb.go.activeSelf) Send(mb, "OnDisable");
+                    if (mb.awoken && mb.enabled && wasActive) Send(mb, "OnDisable");
                     mb.StopAllCoroutines();
                 }
+            }
         }
 
         internal static void QueueDestroy(Object obj)
