@@ -20,13 +20,14 @@ public class TitleAndShopTests : IClassFixture<Server>
                 "call MainScene.onClickMainButton Button_Album", "wait 1", "tree", "back", "wait 1",
                 "call MainScene.onClickMainButton Button_Coupon", "wait 1", "tree", "back", "wait 1",
                 "call MainScene.onClickMainButton Button_Event", "wait 1", "tree", "back", "wait 1",
-                "call MainScene.onClickAccount", "back");
+                "call MainScene.onClickAccount", "back", "wait 1", "back");
             string[] s = Player.Screens(output);
             Assert.Contains("MainScene [MainScene]", s[1]);
             Assert.DoesNotContain("UI_Top [Prefab_Button_Gem]", s[1]);
             Assert.DoesNotContain("Object_First_Intro [Intro]", s[1]);
             Assert.Contains("[PelraRaPlugin] showBannerMain", s[0]);
             Assert.Contains("EpisodeScene [EpisodeScene]", s[2]);
+            Assert.DoesNotContain("MainScene [MainScene]", s[2]);
             Assert.Contains("AlbumScene [AlbumScene]", s[3]);
             Assert.Contains("Popup_Coupon(Clone) [Popup_Coupon]", s[4]);
             Assert.Contains("Popup_Gem(Clone) [Popup_Gem]", s[5]);
@@ -38,6 +39,8 @@ public class TitleAndShopTests : IClassFixture<Server>
             Assert.DoesNotContain("end ad", s[5].Split("> call MainScene.onClickAccount")[0]);
             Assert.Contains("[OpenURL] http://admin.example/provision/provision.php?lang=ko", s[5]);
             Assert.Contains("[BC21ADLib] end ad requested", s[5].Split("onClickAccount")[1]);
+            // The last back, with no popup left on the title: the first scene is never popped.
+            Assert.Contains("is the first scene, not popped", s[5].Split("onClickAccount")[1]);
         }
     }
 
