@@ -49,7 +49,7 @@ public class XmlParser
                 if (field == null)
                     continue;
 
-                setField(field, boxed, attribute.Value, path);
+                setField(field, boxed, attribute.Value);
             }
 
             list.Add((T)boxed);
@@ -58,7 +58,7 @@ public class XmlParser
         return list;
     }
 
-    static void setField(FieldInfo field, object target, string value, string path)
+    static void setField(FieldInfo field, object target, string value)
     {
         if (field.FieldType == typeof(string))
         {
@@ -69,12 +69,6 @@ public class XmlParser
             int number;
             if (int.TryParse(value.Trim(), out number))
                 field.SetValue(target, number);
-            else if (value.Trim().Length > 0)
-                Debug.LogError("XmlParser : " + path + " : " + field.Name + " is not a number : " + value);
-        }
-        else
-        {
-            field.SetValue(target, Convert.ChangeType(value, field.FieldType, System.Globalization.CultureInfo.InvariantCulture));
         }
     }
 }

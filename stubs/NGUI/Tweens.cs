@@ -6,15 +6,13 @@ using UnityEngine;
 
 public abstract class UITweener : MonoBehaviour
 {
-    public enum Style { Once, Loop, PingPong }
+    public enum Style { Once, PingPong }
 
     public Style style = Style.Once;
     public float duration = 1f;
-    public float delay;
     public List<EventDelegate> onFinished = new List<EventDelegate>();
     public float tweenFactor;
     float mDirection = 1f;
-    float mDelayLeft;
 
     protected UITweener() { enabled = false; }
 
@@ -30,7 +28,6 @@ public abstract class UITweener : MonoBehaviour
     void Play(float direction)
     {
         mDirection = direction;
-        mDelayLeft = delay;
         enabled = true;
     }
 
@@ -42,7 +39,6 @@ public abstract class UITweener : MonoBehaviour
 
     void Update()
     {
-        if (mDelayLeft > 0f) { mDelayLeft -= Time.deltaTime; return; }
         tweenFactor += mDirection * (duration > 0f ? Time.deltaTime / duration : 1f);
         if (style == Style.Once && (tweenFactor >= 1f || tweenFactor <= 0f))
         {
@@ -52,7 +48,6 @@ public abstract class UITweener : MonoBehaviour
             EventDelegate.Execute(onFinished);
             return;
         }
-        if (style == Style.Loop && tweenFactor > 1f) tweenFactor -= 1f;
         if (style == Style.PingPong && (tweenFactor > 1f || tweenFactor < 0f))
         {
             mDirection = -mDirection;

@@ -58,23 +58,17 @@ namespace Spine.Unity
 
 public class SkeletonDataAsset : ScriptableObject { }
 
-public class SkeletonRenderer : MonoBehaviour
-{
-    public SkeletonDataAsset skeletonDataAsset;
-    public string initialSkinName = "default";
-
-    public virtual void Initialize(bool overwrite) { }
-}
-
-public class SkeletonAnimation : SkeletonRenderer
+public class SkeletonAnimation : MonoBehaviour
 {
     /// <summary>Length in seconds of every placeholder animation.</summary>
     public static float AnimationLength = 1f;
 
+    public SkeletonDataAsset skeletonDataAsset;
+    public string initialSkinName = "default";
     public Spine.AnimationState state = new Spine.AnimationState();
 
     /// <summary>As spine-unity: an overwriting Initialize builds a new skeleton and animation state.</summary>
-    public override void Initialize(bool overwrite)
+    public void Initialize(bool overwrite)
     {
         if (overwrite) state = new Spine.AnimationState();
     }

@@ -54,7 +54,6 @@ namespace UnityEngine
         public Transform transform { get { return go == null ? null : go.transform; } }
         public override string name { get { return go.name; } set { go.name = value; } }
         public T GetComponent<T>() { return go.GetComponent<T>(); }
-        public Component GetComponent(Type type) { return go.GetComponent(type); }
 
         /// <summary>What the host's tree shows for this component (label text, sprite, value); null for nothing.</summary>
         internal virtual string Describe() { return null; }

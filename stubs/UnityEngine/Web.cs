@@ -23,12 +23,10 @@ namespace UnityEngine
         readonly int readyFrame;
         bool finished;
 
-        public string url { get; private set; }
         public string error { get; private set; }
         public string text { get; private set; } = string.Empty;
         public byte[] bytes { get; private set; } = new byte[0];
         public bool isDone { get { return finished && Simulation.FrameCount >= readyFrame; } }
-        public float progress { get { return isDone ? 1f : 0f; } }
 
         public static string Server
         {
@@ -43,7 +41,6 @@ namespace UnityEngine
 
         public WWW(string url, WWWForm form)
         {
-            this.url = url;
             readyFrame = Simulation.FrameCount + 1;
             Uri uri = new Uri(url);
             string target = Server + uri.PathAndQuery;
