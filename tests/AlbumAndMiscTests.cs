@@ -44,7 +44,7 @@ public class AlbumAndMiscTests : IClassFixture<Server>
                 "call IngameScene.onClickTalkWidget", "wait 2", "tree",
                 // Back to the list, and the same episode opens again.
                 "back", "wait 3", "click EP_0/bg", "wait 1", "tree");
-            string[] screens = output.Split("> tree");
+            string[] screens = Player.Screens(output);
 
             Assert.DoesNotContain("Lock", Block(screens[1], "EP_0"));
             Assert.Contains("Lock", Block(screens[1], "EP_1"));
@@ -89,7 +89,7 @@ public class AlbumAndMiscTests : IClassFixture<Server>
                 "click EP_1/bg", "wait 1", "back", "wait 1", "tree",
                 "call Popup_DownLoad.onClickDownYesNo Button_No", "wait 1", "click EP_0/bg", "wait 2",
                 "click Object_Ch_UI_0/Illust_3/Btn_Illust_3/Btn_Ending", "click Object_Ch_UI_0/Illust_3/Btn_Illust_3", "wait 1", "tree");
-            string[] screens = output.Split("> tree");
+            string[] screens = Player.Screens(output);
             // Open but not downloaded: the download question, which the back key does not close.
             Assert.Contains("Popup_DownLoad", Block(screens[1], "AlbumScene"));
             Assert.Null(player.Pref("download1"));
@@ -111,7 +111,7 @@ public class AlbumAndMiscTests : IClassFixture<Server>
                 "call RoomScene.onClickStore", "wait 2", "tree", "back", "wait 2", "tree",
                 "call Room.onClickStory", "wait 2", "call Store.onClickNowStart", "wait 3", "tree", "back", "wait 2", "tree",
                 "back", "wait 2", "tree", "back", "wait 2", "tree");
-            string[] s = output.Split("> tree");
+            string[] s = Player.Screens(output);
             // Title: the day-check popup closes (and MainScene asks for its end ad); the gem shop closes
             // itself with the offerwall and no end ad.
             Assert.Contains("Popup_Reward", s[1]);
@@ -154,7 +154,7 @@ public class AlbumAndMiscTests : IClassFixture<Server>
     {
         using (Player player = new Player(server))
         {
-            string[] s = player.Run("tree", "wait 2", "tree", "wait 1.5", "tree").Split("> tree");
+            string[] s = Player.Screens(player.Run("tree", "wait 2", "tree", "wait 1.5", "tree"));
             Assert.Contains("Character [CharacterManager]\n      mSkelAnim spine=?/default:action", s[1]);
             Assert.Contains(":action", Block(s[2], "Character"));
             Assert.Contains(":walking", Block(s[3], "Character"));
@@ -170,7 +170,7 @@ public class AlbumAndMiscTests : IClassFixture<Server>
             string output = player.Run("call Intro.onMoveMainScene", "wait 1", "call MainScene.onClickMainButton Button_Event", "wait 1", "tree",
                 "call MainScene.onClickMainButton Button_Start", "wait 1", "call EP_Scale.onEndAnimation", "tree",
                 "call EpisodeScene.onClickEpButton EP_0", "wait 3", "call Love_Prefab.setPercent", "wait 3", "tree");
-            string[] s = output.Split("> tree");
+            string[] s = Player.Screens(output);
             Assert.Contains("Offerwall [Prefab_Offerwall]", s[1]);
             Assert.Contains("Prefab_Btn_EP [EP_Scale] anim= (off)", s[2]);
             Assert.Contains("[Day_Prefab]", Block(s[3], "Object_Room"));

@@ -36,7 +36,7 @@ public class StoreTests : IClassFixture<Server>
     static string[] Run(Player player, params string[][] parts)
     {
         Output = player.Run(parts.SelectMany(p => p).ToArray());
-        return Output.Split("> tree").Select(t => t.Split("\n> ")[0] + "\n").ToArray();
+        return Player.Screens(Output).Select(t => t.Split("\n> ")[0] + "\n").ToArray();
     }
 
     /// <summary>The tree lines from the object named start up to the next one named end.</summary>
@@ -64,7 +64,7 @@ public class StoreTests : IClassFixture<Server>
                 "click Closer_3/bg/Item_Bg/Button_Free", "wait 3", "prefs",
                 "click Closer_1/bg/Item_Bg/Button_Free", "wait 3", "tree", "prefs",
                 "click Closer_0/bg/Item_Bg/Button_Buy", "wait 1", "tree" } }.SelectMany(c => c).ToArray());
-            string[] s = output.Split("> tree"), prefs = output.Split("> prefs");
+            string[] s = Player.Screens(output), prefs = output.Split("> prefs");
             // The rows from Xml/Store/Closer (named in reverse): worn closer 0, prices on the others.
             Assert.Contains("Label_Gold \"55\"", s[1]);
             Assert.Contains("착용중", Block(s[1], "Closer_3", "Closer_2"));
