@@ -71,6 +71,7 @@ public class Popup_Coupon : BCLayer
 
     void onCancel()
     {
+        isActionBtn = true;
         AnimationUtil.PopupScaleOut(Popup_In_Bg.gameObject, new EventDelegate.Callback(this.EndLayer));
     }
 

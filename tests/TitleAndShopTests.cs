@@ -110,7 +110,9 @@ public class TitleAndShopTests : IClassFixture<Server>
                 .Concat(coupon("")).Concat(new[] { "call Popup_Text_Defalut.onClickClose", "wait 1", "tree",
                     "type mLabel_Coupon 이곳을 터치하여 쿠폰코드를 입력하세요", "call Popup_Coupon.onClickCoupon Button_Coupon", "wait 1", "tree",
                     "call Popup_Text_Defalut.onClickClose", "call Popup_Coupon.onClickCoupon Button_Close", "wait 1" })
-                .Concat(coupon("ABCD-123")).Concat(coupon("ZZZZ-9999-XXXX")).Concat(coupon("GEMS0050GIFT"))
+                .Concat(coupon("ABCD-123")).Concat(coupon("ZZZZ-9999-XXXX"))
+                // A second tap while the popup closes is not sent again.
+                .Concat(coupon("GEMS0050GIFT").Take(4)).Concat(coupon("GEMS0050GIFT").Skip(3))
                 .Concat(new[] { "call Popup_Coupon_Reward.onClickClose", "wait 1" }).Concat(coupon("TEST-CODE-0001")).ToArray());
             string[] s = Player.Screens(output);
             Assert.Contains("쿠폰번호가 잘못 입력되었습니다.", s[1]);
@@ -127,6 +129,7 @@ public class TitleAndShopTests : IClassFixture<Server>
             Assert.DoesNotContain("    Button_Coupon\n", s[6]);
             Assert.Contains("이미 등록된 쿠폰번호입니다.", s[7]);
             Assert.Equal(1, Player.Count(output, "유저아이디 생성"));
+            Assert.Equal(1, Player.Count(output, "쿠폰 : GEMS0050GIFT"));
             Assert.Equal("55", player.Pref("gem"));
             Assert.Equal("1", player.Pref("coupon"));
             Assert.Equal("1", player.Pref("save_buy_glass_0"));
