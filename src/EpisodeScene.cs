@@ -216,10 +216,9 @@ public class EpisodeScene : Base {
 			}
 		}
 		
-		// Uses > rather than >=, so the button at index Count stays active as well as the ones
-		// filled from data.
+		// Only the buttons filled from data stay active.
 		for(int i = 0; i < mButton_EP.Length; i++) {
-			if(i > mListEPData.Count) {
+			if(i >= mListEPData.Count) {
 				mButton_EP[i].SetActive(false);
 			}else {
 				mButton_EP[i].SetActive(true);
@@ -303,10 +302,10 @@ public class EpisodeScene : Base {
 				
 				// EP1
 				if(mKey == 0) {
-					// Only the room branch sets isActionEPBtn. The intro branch schedules the
-					// reset without blocking repeat taps.
+					// Both branches block repeat taps until the reset runs.
 					if(!UserInfoManager.instance().getSaveIntro(0)) {
 						Dictionary<string, object> tDic = new Dictionary<string, object>();
+						isActionEPBtn = true;
 						
 						// 애니메이션 재생되는 시간 후에 다음씬으로 넘어갑니다.
 						Invoke("InvokeisActionEPBtn", 2.0f);
@@ -339,6 +338,7 @@ public class EpisodeScene : Base {
 					
 					if(!UserInfoManager.instance().getSaveIntro(mKey)) {
 						Dictionary<string, object> tDic = new Dictionary<string, object>();
+						isActionEPBtn = true;
 						
 						// 애니메이션 재생되는 시간 후에 다음씬으로 넘어갑니다.
 						Invoke("InvokeisActionEPBtn", 2.0f);
