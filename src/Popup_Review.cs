@@ -88,6 +88,7 @@ public class Popup_Review : BCLayer {
 				return;
 
 			Application.OpenURL("https://share.example/app");
+			isActionReview = true;
 		}
 
 		if(mBtnYes.transform.FindChild("Label").GetComponent<UILabel>().text.Equals("확인") && isActionReviewOK)
