@@ -465,9 +465,8 @@ public class Store : MonoSingleton<Store> {
             }else{
                 mListPotion[0].transform.FindChild("bg").FindChild("Item_Bg").FindChild("Ment").FindChild("Label").GetComponent<UILabel>().text = episodeText;
                 mListPotion[0].transform.FindChild("bg").FindChild("Item_Bg").FindChild("Button_Buy").gameObject.SetActive(true);
-                // The displayed price always comes from entry 0, but onClickBuyPotion indexes the
-                // potion data by crrEpisode.
-                mListPotion[0].transform.FindChild("bg").FindChild("Item_Bg").FindChild("Button_Buy").FindChild("Label_Gold").GetComponent<UILabel>().text=string.Empty + mListDataPotion[0].price;
+                // The displayed price is the one onClickBuyPotion charges: the crrEpisode entry.
+                mListPotion[0].transform.FindChild("bg").FindChild("Item_Bg").FindChild("Button_Buy").FindChild("Label_Gold").GetComponent<UILabel>().text=string.Empty + mListDataPotion[RoomScene.instance().crrEpisode].price;
                 mListPotion[0].transform.FindChild("bg").FindChild("Item_Bg").FindChild("Button_Get").gameObject.SetActive(false);
                 
             }
@@ -660,16 +659,19 @@ public class Prefab_Button_Gem : MonoBehaviour {
     public UILabel Label_Gold;
 
     void OnEnable() {
-        // Subscribes on every enable with no matching unsubscribe, so re-enabling adds duplicate
-        // handlers that can outlive the object.
+        // Subscribes on every enable; OnDisable (also run on destroy) takes the handler off again.
         Base.RefreshNotification += updateGold;
         Base.refresh();
+    }
+
+    void OnDisable() {
+        Base.RefreshNotification -= updateGold;
     }
 
     private void updateGold() {
         if (Label_Gold != null && Label_Gold.isActiveAndEnabled) {
             Label_Gold.text = string.Empty + UserInfoManager.instance().getGem();
-        } else {
+        } else if (Label_Gold != null) {
             Label_Gold.text = string.Empty + UserInfoManager.instance().getGem();
         }
     }
@@ -686,16 +688,19 @@ public class Prefab_Label_Gem : MonoBehaviour {
     public UILabel Label_Gold;
 
     void OnEnable() {
-        // Subscribes on every enable with no matching unsubscribe, so re-enabling adds duplicate
-        // handlers that can outlive the object.
+        // Subscribes on every enable; OnDisable (also run on destroy) takes the handler off again.
         Base.RefreshNotification += updateGold;
         Base.refresh();
+    }
+
+    void OnDisable() {
+        Base.RefreshNotification -= updateGold;
     }
 
     private void updateGold() {
         if (Label_Gold != null && Label_Gold.isActiveAndEnabled) {
             Label_Gold.text = string.Empty + UserInfoManager.instance().getGem();
-        } else {
+        } else if (Label_Gold != null) {
             Label_Gold.text = string.Empty + UserInfoManager.instance().getGem();
         }
     }
