@@ -138,8 +138,10 @@ public class Room : MonoSingleton<Room>
             mListDay[0].transform.FindChild("_bg").FindChild("Select").gameObject.SetActive(true);
         }
 
-        // The bars are animated again after the day buttons are refreshed.
-        StartCoroutine(MonoSingleton<Room>.Instance.loveUICorutinue());
+        // The bars are animated again after the day buttons are refreshed; at Start createLove
+        // builds them and starts the animation itself.
+        if (mListLove != null)
+            StartCoroutine(MonoSingleton<Room>.Instance.loveUICorutinue());
 
     }
 
@@ -397,7 +399,7 @@ public class Room : MonoSingleton<Room>
         MonoSingleton<Store>.Instance.mUI_Toggle[1].SetActive(true);
         MonoSingleton<Store>.Instance.mUI_Toggle[2].SetActive(true);
 
-        AnimationUtil.TweenPositionAmation(Object_Store, null, 424f, 0, 0, 0, 0.5f, "animationCurveIn");
+        AnimationUtil.TweenPositionAmation(Object_Room, null, 424f, 0, 0, 0, 0.5f, "animationCurveIn");
 
         mMyCham.SetActive(false);
         Object_Room.SetActive(true);
