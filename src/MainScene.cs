@@ -202,6 +202,7 @@ public class MainScene : Base
         if (www.error != null)
         {
             Debug.Log("[Error] " + www.error);
+            WWWManager.Instance.OnHttpRequest -= onHttpRequest;
             return;
         }
 
@@ -210,7 +211,7 @@ public class MainScene : Base
             JSONObject obj = new JSONObject(www.text);
             JSONObject jsonData_Item = obj.GetField("Item");
             // Expects {"Item":[{"servertime":"..."}]}; an empty list or a missing field throws,
-            // and only UnityException is caught here.
+            // which is caught and logged below.
             JSONObject jsonData_One = jsonData_Item.list[0];
 
 
@@ -252,13 +253,12 @@ public class MainScene : Base
                 Debug.LogError("날짜 이상함");
             }
         }
-        catch (UnityException e)
+        catch (System.Exception e)
         {
             Debug.Log(e.Message);
         }
 
-        // The handler is removed only on success or a caught UnityException; on a network error it
-        // returns first and stays attached.
+        // Each reply takes the handler off, so the next enable attaches it once again.
         WWWManager.Instance.OnHttpRequest -= onHttpRequest;
     }
 }
