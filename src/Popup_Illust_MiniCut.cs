@@ -386,7 +386,8 @@ public class Popup_Illust_MiniCut : BCLayer
 			Debug.Log("AA");
 		} else {
 			
-			Texture2D tex = Image.texture;
+			// A copy is posted and destroyed; the sprite's own texture stays with the asset bundle.
+			Texture2D tex = UnityEngine.Object.Instantiate(Image.texture);
 
 			Debug.Log ("tex : " + tex + "text.name : " + tex.name);
 			tex.Apply ();
@@ -397,12 +398,12 @@ public class Popup_Illust_MiniCut : BCLayer
 	}
 
 	/// <summary>
-	/// Any successful post pays 3 gems for each unclaimed key, Facebook and Twitter_Illust, so one
-	/// post can pay 6.
+	/// A successful post pays 3 gems for Twitter_Illust once, and 3 for Facebook only when the
+	/// Facebook share was chosen (mFacebook).
 	/// </summary>
 	private void SNSReward()
 	{
-		if(!UserInfoManager.instance().getSaveIllustShare("Facebook", mImgName))
+		if(mFacebook && !UserInfoManager.instance().getSaveIllustShare("Facebook", mImgName))
 		{
 			UserInfoManager.instance().setAddGem(3);
 			UserInfoManager.instance().setSaveIllustShare("Facebook", mImgName, true);

@@ -63,8 +63,9 @@ public class AlbumAndMiscTests : IClassFixture<Server>
             Assert.Contains("[Twitter] posted:", output);
             Assert.Contains("이미 트위터 공유에 참여하였습니다!", output);
             Assert.Contains("Popup_Illust_MiniCut", screens[3]);
-            Assert.Contains("Label_Gold \"6\"", screens[3]);
-            Assert.Equal("6", player.Pref("gem"));
+            // A Twitter post pays its own 3 gems, not the Facebook share's too.
+            Assert.Contains("Label_Gold \"3\"", screens[3]);
+            Assert.Equal("3", player.Pref("gem"));
             Assert.Equal("1", player.Pref("save_illust_shareillust_ep_0_1_0Twitter_Illust"));
 
             Assert.Equal(1, Player.Count(output, "ACTION_PUSHFORADD IngameScene"));

@@ -28,7 +28,8 @@ namespace UnityEngine
 
         public static T Instantiate<T>(T original) where T : Object { return (T)Instantiate((Object)original); }
 
-        /// <summary>Clones a game object (or a component's game object) as a live root, waking it as Unity does.</summary>
+        /// <summary>Clones a game object (or a component's game object) as a live root, waking it as Unity does;
+        /// an asset (a texture) is copied.</summary>
         public static Object Instantiate(Object original)
         {
             if (original is Component c)
@@ -36,6 +37,7 @@ namespace UnityEngine
                 GameObject copy = Simulation.Clone(c.gameObject);
                 return copy.components[c.gameObject.components.IndexOf(c)];
             }
+            if (!(original is GameObject)) return (Object)original.MemberwiseClone();
             return Simulation.Clone((GameObject)original);
         }
 
