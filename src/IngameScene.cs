@@ -1574,6 +1574,10 @@ public class IngameScene : Base
 				TweenPostionAnimation (Character_L, Integers.WALK_TO [0], Integers.WALK_FROM, 1.5f);				
 				
 				mSpine_Ch_L.state.SetAnimation(0, "face1_w" , true);
+				mSpine_Ch_L.state.Complete += OnCompleteCh2;
+				mSpine_Ch_R.state.Complete += OnCompleteCh2;
+				mTempChL = mSpine_Ch_L;
+				mTempChR = mSpine_Ch_R;
 			}
 
 
@@ -1758,13 +1762,13 @@ public class IngameScene : Base
 
 				TweenPostionAnimation (Invisible_L, VISIBLE_TO, VISIBLE_FROM, 2.4f);
 				
-				Character_R.GetComponent<TweenPosition> ().enabled = true;
-				TweenPostionAnimation (Character_R, Integers.WALK_TO [2], Integers.WALK_FROM, 2.4f);				
+				Character_C.GetComponent<TweenPosition> ().enabled = true;
+				TweenPostionAnimation (Character_C, Integers.WALK_TO [1], Integers.WALK_FROM, 2.4f);				
 				
-				mSpine_Ch_R.state.SetAnimation(0, "face1_w" , true);
-				mSpine_Ch_R.state.Complete += OnCompleteCh2;
+				mSpine_Ch_C.state.SetAnimation(0, "face1_w" , true);
+				mSpine_Ch_C.state.Complete += OnCompleteCh3;
 
-				mTempChR = mSpine_Ch_R;
+				mTempChC = mSpine_Ch_C;
 			}
 			
 			if (data.action.Equals ("Invisible_L_C_R_In")) 

@@ -58,6 +58,8 @@ public sealed class Player : IDisposable
 {
     public readonly string SaveDir = Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N"));
     readonly string server;
+    /// <summary>The game data folder the host reads (GAME_RESOURCES), where a test gives its own.</summary>
+    public string Data;
 
     public Player(Server server) : this(server.Url) { }
 
@@ -76,6 +78,7 @@ public sealed class Player : IDisposable
         string file = Path.Combine(SaveDir, "commands.txt");
         File.WriteAllLines(file, commands.Concat(new[] { "quit" }));
         Dictionary<string, string> env = new Dictionary<string, string> { ["GAME_SAVE_DIR"] = SaveDir, ["GAME_SERVER"] = server };
+        if (Data != null) env["GAME_RESOURCES"] = Data;
         using (Process p = Server.Start(Path.Combine(AppContext.BaseDirectory, "Host.dll"), (scene ?? "") + " \"" + file + "\"", env))
         {
             string output = p.StandardOutput.ReadToEnd();

@@ -1,5 +1,7 @@
 // Jobs 6-11 through the host: the episode list and download, the intro, the room, playing days
 // (choices, chat, call, illustration, affection, magnifier, skip) and the endings.
+using System;
+using System.IO;
 using System.Linq;
 using Xunit;
 
@@ -132,6 +134,30 @@ public class StoryTests : IClassFixture<Server>
             Assert.Equal("1", player.Pref("save_story_0_2"));
             Assert.Equal("3", player.Pref("save_story_index__0"));
             Assert.Equal("1", player.Pref("review"));
+        }
+    }
+
+    [Fact]
+    public void WalkOutsEndAndMoveTheirOwnCharacter()
+    {
+        using (Player player = new Player(server))
+        {
+            // the game data with day 1 replaced: left and right walk out together, then the centre walks in and out
+            string from = Path.Combine(AppContext.BaseDirectory, "../../../../Resources");
+            player.Data = Path.Combine(player.SaveDir, "Resources");
+            foreach (string file in Directory.GetFiles(from, "*", SearchOption.AllDirectories))
+            {
+                Directory.CreateDirectory(Path.GetDirectoryName(file.Replace(from, player.Data)));
+                File.Copy(file, file.Replace(from, player.Data));
+            }
+            File.WriteAllText(Path.Combine(player.Data, "Xml/Episode/EP_0/Story_0.xml"), "<rows><row type=\"0\"/>" +
+                "<row type=\"1000\" character_L=\"b1_changshick\" character_R=\"g2_dahin\"/><row type=\"1000\" action=\"L_R_Out\"/>" +
+                "<row type=\"1000\" character_C=\"g3_hasol\" action=\"Invisible_L_C_In\"/><row type=\"1000\" action=\"Invisible_L_C_Out\"/><row type=\"100\"/></rows>");
+            string[] s = Player.Screens(player.Run(Cmds(Title, DownloadAndIntro, StartDay, Tap, "wait 4", Tap, "wait 3", "tree", Tap, "wait 0.5", "tree")));
+            // after the walk out the next tap goes on: the centre walks in; its walk out moves the centre, not the right
+            Assert.Contains("mSpine_Ch_C spine=Spine/g3_hasol_SkeletonData/look1:face1\n", s[1]);
+            Assert.Contains("mSpine_Ch_C spine=Spine/g3_hasol_SkeletonData/look1:face1_w\n", s[2]);
+            Assert.Contains("mSpine_Ch_R spine=Spine/g2_dahin_SkeletonData/look1:face1\n", s[2]);
         }
     }
 
