@@ -193,7 +193,7 @@ public class IngameScene : Base
 					}
 					else
 					{
-						mTempCh.transform.localRotation = new Quaternion(0f,0f,0f,0f);
+						mTempCh.transform.localRotation = Quaternion.identity;
 					}
 				}
 				mTempCh = null;
@@ -265,7 +265,7 @@ public class IngameScene : Base
 					}
 					else
 					{
-						mTempChR.transform.localRotation = new Quaternion(0f,0f,0f,0f);
+						mTempChR.transform.localRotation = Quaternion.identity;
 					}
 
 					mTempChR.state.ClearTracks();
@@ -289,7 +289,7 @@ public class IngameScene : Base
 					float __y = mTempChC.transform.localRotation.y;
 					if(__y <= 180)
 					{
-						mTempChC.transform.localRotation = new Quaternion(0f,0f,0f,0f);
+						mTempChC.transform.localRotation = Quaternion.identity;
 					}
 					mTempChC.state.ClearTracks();
 					mTempChC.state.SetAnimation (0, "face1", false);
@@ -309,7 +309,7 @@ public class IngameScene : Base
 					}
 					else
 					{
-						mTempChR.transform.localRotation = new Quaternion(0f,0f,0f,0f);
+						mTempChR.transform.localRotation = Quaternion.identity;
 					}
 
 					mTempChR.state.ClearTracks();
@@ -1284,9 +1284,9 @@ public class IngameScene : Base
 				mCharacter_C = string.Empty;
 				mCharacter_R = string.Empty;
 
-				mSpine_Ch_L.transform.localRotation = new Quaternion(0f, 0f, 0f, 0f);
-				mSpine_Ch_C.transform.localRotation = new Quaternion(0f, 0f, 0f, 0f);
-				mSpine_Ch_R.transform.localRotation = new Quaternion(0f, 0f, 0f, 0f);
+				mSpine_Ch_L.transform.localRotation = Quaternion.identity;
+				mSpine_Ch_C.transform.localRotation = Quaternion.identity;
+				mSpine_Ch_R.transform.localRotation = Quaternion.identity;
 				
 				Character_L.SetActive(false);
 				Character_C.SetActive(false);
@@ -1349,7 +1349,7 @@ public class IngameScene : Base
 
 				if(180f <= __y)
 				{
-					mSpine_Ch_L.transform.localRotation = new Quaternion(0f, 0f, 0f, 0f);
+					mSpine_Ch_L.transform.localRotation = Quaternion.identity;
 					
 				}
 				else
@@ -1376,7 +1376,7 @@ public class IngameScene : Base
 					mSpine_Ch_L.transform.localRotation = new Quaternion (0f, 180f, 0f, 0f);
 				}else
 				{
-					mSpine_Ch_L.transform.localRotation = new Quaternion (0f, 0f, 0f, 0f);
+					mSpine_Ch_L.transform.localRotation = Quaternion.identity;
 				}
 
 
@@ -1403,7 +1403,7 @@ public class IngameScene : Base
 				{
 					if(180f <= __y)
 					{
-						mSpine_Ch_C.transform.localRotation = new Quaternion(0f, 0f, 0f, 0f);
+						mSpine_Ch_C.transform.localRotation = Quaternion.identity;
 						
 					}
 					else
@@ -1443,7 +1443,7 @@ public class IngameScene : Base
 					else
 					{
 						Debug.Log("CC");
-						mSpine_Ch_C.transform.localRotation = new Quaternion(0f, 0f, 0f, 0f);
+						mSpine_Ch_C.transform.localRotation = Quaternion.identity;
 					}
 
 				}
@@ -1456,7 +1456,7 @@ public class IngameScene : Base
 					}
 					else
 					{
-						mSpine_Ch_C.transform.localRotation = new Quaternion(0f, 0f, 0f, 0f);
+						mSpine_Ch_C.transform.localRotation = Quaternion.identity;
 					}
 				}
 
@@ -1477,7 +1477,7 @@ public class IngameScene : Base
 				Character_C.GetComponent<TweenPosition> ().enabled = true;
 
 			
-				mSpine_Ch_C.transform.localRotation = new Quaternion(0f, 0f, 0f, 0f);
+				mSpine_Ch_C.transform.localRotation = Quaternion.identity;
 
 				mSpine_Ch_C.state.SetAnimation(0, "face1_1" , true);
 				mSpine_Ch_C.state.Complete += OnCompleteCh_CenterOn;
@@ -1504,7 +1504,7 @@ public class IngameScene : Base
 				
 				isActionSpine = true;
 				Character_R.GetComponent<TweenPosition> ().enabled = true;
-				mSpine_Ch_R.transform.localRotation = new Quaternion(0f, 0f, 0f, 0f);
+				mSpine_Ch_R.transform.localRotation = Quaternion.identity;
 				TweenPostionAnimation (Character_R, Integers.WALK_FROM, Integers.WALK_TO [2], 2.4f);				
 				
 				mSpine_Ch_R.state.SetAnimation(0, "face1_w" , true);
@@ -1568,7 +1568,7 @@ public class IngameScene : Base
 				}
 				else
 				{
-					mSpine_Ch_L.transform.localRotation = new Quaternion (0f, 0f, 0f, 0f);
+					mSpine_Ch_L.transform.localRotation = Quaternion.identity;
 				}
 				
 				TweenPostionAnimation (Character_L, Integers.WALK_TO [0], Integers.WALK_FROM, 1.5f);				
@@ -1588,14 +1588,14 @@ public class IngameScene : Base
 				
 				isActionSpine = true;
 				Character_R.GetComponent<TweenPosition> ().enabled = true;
-				mSpine_Ch_R.transform.localRotation = new Quaternion(0f, 0f, 0f, 0f);
+				mSpine_Ch_R.transform.localRotation = Quaternion.identity;
 				
-				mSpine_Ch_L.transform.localRotation = new Quaternion(0f, 0f, 0f, 0f);
+				mSpine_Ch_L.transform.localRotation = Quaternion.identity;
 				
 				float __y = mSpine_Ch_L.transform.localRotation.y;
 				if(180f <= __y)
 				{
-					mSpine_Ch_L.transform.localRotation = new Quaternion(0f, 0f, 0f, 0f);
+					mSpine_Ch_L.transform.localRotation = Quaternion.identity;
 					
 				}
 				else
@@ -1623,9 +1623,9 @@ public class IngameScene : Base
 				
 				isActionSpine = true;
 				Character_C.GetComponent<TweenPosition> ().enabled = true;
-				mSpine_Ch_C.transform.localRotation = new Quaternion(0f, 0f, 0f, 0f);
+				mSpine_Ch_C.transform.localRotation = Quaternion.identity;
 				
-				mSpine_Ch_L.transform.localRotation = new Quaternion(0f, 0f, 0f, 0f);
+				mSpine_Ch_L.transform.localRotation = Quaternion.identity;
 				
 				float __y = mSpine_Ch_R.transform.localRotation.y;
 				if(180f <= __y)
@@ -1635,7 +1635,7 @@ public class IngameScene : Base
 				}
 				else
 				{
-					mSpine_Ch_R.transform.localRotation = new Quaternion(0f, 0f, 0f, 0f);
+					mSpine_Ch_R.transform.localRotation = Quaternion.identity;
 				}
 				TweenPostionAnimation (Character_R, Integers.WALK_FROM, Integers.WALK_TO [2], 2.4f);				
 				TweenPostionAnimation (Character_C, Integers.WALK_FROM, Integers.WALK_TO [1], 2.4f);				
@@ -1700,7 +1700,7 @@ public class IngameScene : Base
 
 				// R준비
 				Character_R.GetComponent<TweenPosition> ().enabled = true;
-				mSpine_Ch_R.transform.localRotation = new Quaternion(0f, 0f, 0f, 0f);
+				mSpine_Ch_R.transform.localRotation = Quaternion.identity;
 				TweenPostionAnimation (Character_R, Integers.WALK_FROM, Integers.WALK_TO [2], 2.4f);				
 				
 				mSpine_Ch_R.state.SetAnimation(0, "face1_w" , true);
@@ -1744,7 +1744,7 @@ public class IngameScene : Base
 
 
 				Character_C.GetComponent<TweenPosition> ().enabled = true;
-				mSpine_Ch_C.transform.localRotation = new Quaternion(0f, 0f, 0f, 0f);
+				mSpine_Ch_C.transform.localRotation = Quaternion.identity;
 				TweenPostionAnimation (Character_C, Integers.WALK_FROM, Integers.WALK_TO [1], 2.4f);				
 
 				mSpine_Ch_C.state.SetAnimation(0, "face1_w" , true);
@@ -1785,7 +1785,7 @@ public class IngameScene : Base
 
 
 				Character_C.GetComponent<TweenPosition> ().enabled = true;
-				mSpine_Ch_C.transform.localRotation = new Quaternion(0f, 0f, 0f, 0f);
+				mSpine_Ch_C.transform.localRotation = Quaternion.identity;
 				TweenPostionAnimation (Character_C, Integers.WALK_FROM, Integers.WALK_TO [1], 2.4f);				
 				
 				mSpine_Ch_C.state.SetAnimation(0, "face1_w" , true);
@@ -1793,7 +1793,7 @@ public class IngameScene : Base
 				mTempChC = mSpine_Ch_C;
 
 				Character_R.GetComponent<TweenPosition> ().enabled = true;
-				mSpine_Ch_R.transform.localRotation = new Quaternion(0f, 0f, 0f, 0f);
+				mSpine_Ch_R.transform.localRotation = Quaternion.identity;
 				TweenPostionAnimation (Character_R, Integers.WALK_FROM, Integers.WALK_TO [2], 2.4f);				
 				
 				mSpine_Ch_R.state.SetAnimation(0, "face1_w" , true);
