@@ -44,13 +44,13 @@ public class PotionTransform : BCLayer
 	
 	public void popupAnimation()
 	{
-		Particle.GetComponent<ParticleSystem>().playOnAwake = true;
+		Particle.GetComponent<ParticleSystem>().Play();
 		Base.Instance.SoundPlayBgmSE("BGM", "se_invisible");
 	}
 	
 	void startAnimation()
 	{
-		Particle.GetComponent<ParticleSystem>().playOnAwake = true;
+		Particle.GetComponent<ParticleSystem>().Play();
 	}
 	
 	public void PotionTransformEnd()

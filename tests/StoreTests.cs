@@ -193,6 +193,7 @@ public class StoreTests : IClassFixture<Server>
             Assert.Contains("mLabel_Gem \"80\"", s[2]);
             // Yes: potion saved, 80 gems spent, Get shown and the transform playing.
             Assert.Contains("PotionTransform(Clone) [PotionTransform]", s[3]);
+            Assert.Contains(" Particle playing\n", s[3]);
             Assert.Contains("Button_Get", Block(s[3], "Potion_0", "mPrefab_Closer"));
             Assert.Contains("Label_Gold \"120\"", s[3]);
             Assert.Equal("1", rich.Pref("save_potion__0"));

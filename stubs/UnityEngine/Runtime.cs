@@ -127,8 +127,9 @@ namespace UnityEngine
 
     public class ParticleSystem : Component
     {
-        public bool playOnAwake { get; set; }
-        public void Play() { }
+        bool playing;
+        public void Play() { playing = true; }
+        internal override string Describe() { return playing ? "playing" : null; }
     }
 
     public class Collider2D : Behaviour { }
