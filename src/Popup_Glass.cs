@@ -81,7 +81,8 @@ public class Popup_Glass : BCLayer {
                 UserInfoManager.instance().setMinusGem(mPrice);
                 UserInfoManager.instance().setSaveGlass(mEpisode, true);
 
-                StartCoroutine(BCSceneManager.Instance.CurrentScene().scene.GetComponent<IngameScene>().isActionAddChoice());
+                IngameScene scene = BCSceneManager.Instance.CurrentScene().scene.GetComponent<IngameScene>();
+                scene.StartCoroutine(scene.isActionAddChoice());
                 Base.refresh();
                 Base.Instance.openPopup_Buy_Confirm(mLabel_Item.text, "p04_3_img_2", string.Empty);
 
