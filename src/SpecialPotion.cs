@@ -671,6 +671,7 @@ public class SpecialPotion : MonoSingleton<SpecialPotion>
 		if(!mTempName.Equals(data.name))
 		{
 			mTempName = data.name;
+			mTempTalkType = data.talk_type;
 
 			float tempX = talkbox.transform.localPosition.x;
 			float tempY = talkbox.transform.localPosition.y;
