@@ -473,7 +473,7 @@ public class IngameScene : Base
 			__spine [i].GetComponent<SkeletonAnimation> ().skeletonDataAsset = Resources.Load<SkeletonDataAsset> (__skel [i]);
 
 
-			if(__skel[i].Equals("b1_changshick"))
+			if(__skel[i].Equals("Spine/b1_changshick_SkeletonData"))
 			{
 				if(mEP_Index == 1 && mEP_Story_Index == 4)
 				{
@@ -3186,14 +3186,14 @@ public class IngameScene : Base
 	}
 	
 	/// <summary>
-	/// Every advance goes through here. Nothing happens once the index has run past the list, or
+	/// Every advance goes through here. Nothing happens once the index is on the last row, or
 	/// while the chat-off fade is running. During that fade, the fade callbacks advance the script
 	/// instead.
 	/// </summary>
 	public void onNextCallback()
 	{
 		
-		if(mIngameIndex > mListEPStory.Count)
+		if(mIngameIndex >= mListEPStory.Count - 1)
 		{
 			return;
 		}
@@ -3519,6 +3519,11 @@ public class IngameScene : Base
 	{
 		setSkipButton (false);
 
+		// A later cover row finds the texts hidden and the alpha at 0 from the one before.
+		Cover_Date.gameObject.SetActive (true);
+		Cover_Title.gameObject.SetActive (true);
+		Object_Cover.GetComponent<TweenAlpha> ().from = 1f;
+		Object_Cover.GetComponent<TweenAlpha> ().ResetToBeginning ();
 		Cover_Date.SetText (date);
 		Cover_Title.SetText (title);
 
