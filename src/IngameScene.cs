@@ -596,13 +596,13 @@ public class IngameScene : Base
 		{
 			// Chat skip moves past consecutive 1004 rows and stops on the first row of another
 			// type. If the list ends while still on chat rows, the next index is out of range.
-			while (mListEPStory [mIngameIndex].type == 1004) 
+			while (mListEPStory [mIngameIndex].type == Integers.XML_TYPE_KATALK) 
 			{
 				mIngameIndex++;
 
 				Debug.Log("mIngameIndex 11  : " + mIngameIndex);
 
-				if(mListEPStory[mIngameIndex].type != 1004)
+				if(mListEPStory[mIngameIndex].type != Integers.XML_TYPE_KATALK)
 				{
 					mIsActionKakaoSkip = false;
 					mType = 0;
@@ -621,18 +621,18 @@ public class IngameScene : Base
 			// Skip moves forward over rows only while the current type is 1000. It stops at the
 			// first row that needs the player (a choice, chat, popup, end or return row) or that
 			// carries an action or animation. Normal layout then resumes from that row.
-			while (mType == 1000) 
+			while (mType == Integers.XML_TYPE_TALK) 
 			{
 				mIngameIndex++;
-				if (mListEPStory [mIngameIndex].type == 1001 ||
-					mListEPStory [mIngameIndex].type == 1003 ||
-					mListEPStory [mIngameIndex].type == 1005 ||
-					mListEPStory [mIngameIndex].type == 1004 ||
-					mListEPStory [mIngameIndex].type == 2001 ||
-					mListEPStory [mIngameIndex].type == 2001 ||
-					mListEPStory [mIngameIndex].type == 100  ||
-					mListEPStory [mIngameIndex].type == 2002 ||
-					mListEPStory [mIngameIndex].type == 3000 ||
+				if (mListEPStory [mIngameIndex].type == Integers.XML_TYPE_CHOICE ||
+					mListEPStory [mIngameIndex].type == Integers.XML_TYPE_CHOICE_ACTION ||
+					mListEPStory [mIngameIndex].type == Integers.XML_TYPE_CHOICE_ENDING ||
+					mListEPStory [mIngameIndex].type == Integers.XML_TYPE_KATALK ||
+					mListEPStory [mIngameIndex].type == Integers.XML_POPUP_LOVE ||
+					mListEPStory [mIngameIndex].type == Integers.XML_POPUP_LOVE ||
+					mListEPStory [mIngameIndex].type == Integers.XML_TYPE_STORY_END  ||
+					mListEPStory [mIngameIndex].type == Integers.XML_POPUP_ENDING ||
+					mListEPStory [mIngameIndex].type == Integers.XML_TYPE_REPLAY_END ||
 					!mListEPStory [mIngameIndex].action.Equals(string.Empty)         ||
 					!mListEPStory [mIngameIndex].animation.Equals(string.Empty)) 
 				{
@@ -647,7 +647,7 @@ public class IngameScene : Base
 
 		// After a choice row (1002 or 1003), every following row is skipped until one with tag 0.
 		// That row is where the branches join again, and the branch selection is then cleared.
-		while (mType == 1002 || mType == 1003) 
+		while (mType == Integers.XML_TYPE_CHOICE_END || mType == Integers.XML_TYPE_CHOICE_ACTION) 
 		{
 			mIngameIndex++;
 			if (mListEPStory [mIngameIndex].tag == 0) 
@@ -673,7 +673,7 @@ public class IngameScene : Base
 
 		switch (mListEPStory [mIngameIndex].type)
 		{
-		case 1000:	//일반 스토리
+		case Integers.XML_TYPE_TALK:	//일반 스토리
 			if(mIngameIndex > 0)
 			{
 				setSkipButton(true);
@@ -682,7 +682,7 @@ public class IngameScene : Base
 			IngameLayout (mListEPStory [mIngameIndex]);
 			break;
 
-		case 1004: //카카오톡
+		case Integers.XML_TYPE_KATALK: //카카오톡
 			setSkipButton(false);
 			if (!Object_Kakao.activeSelf) 
 			{
@@ -695,7 +695,7 @@ public class IngameScene : Base
 			}
 			break;
 
-		case 1001: //인게임 일상 선택지
+		case Integers.XML_TYPE_CHOICE: //인게임 일상 선택지
 			Object_Choice_Defalut.SetActive (true);
 			mTempName = string.Empty;
 			setTopUI(true);
@@ -704,7 +704,7 @@ public class IngameScene : Base
 
 			break;
 
-		case 1003: //인게임 액션 선택지
+		case Integers.XML_TYPE_CHOICE_ACTION: //인게임 액션 선택지
 			Object_Choice_Action.SetActive (true);
 			mTempName = string.Empty;
 			setTopUI(true);
@@ -713,7 +713,7 @@ public class IngameScene : Base
 
 			break;
 
-		case 1005: //미니컷 선택지
+		case Integers.XML_TYPE_CHOICE_ENDING: //미니컷 선택지
 			mTalkKakaoWidget.SetActive(false);
 			mTalkWidget.SetActive(false);
 			mBtn_Kakao_Skip.SetActive(false);
@@ -722,7 +722,7 @@ public class IngameScene : Base
 			addChoiceEnding ();
 			break;
 
-		case 1009:	//전화 레이아웃
+		case Integers.XML_TYPE_CALL:	//전화 레이아웃
 			setSkipButton(false);
 			if (!Object_Call.activeSelf) 
 			{
@@ -735,12 +735,12 @@ public class IngameScene : Base
 			}
 			break;
 
-		case 1002: //테이벌 리스트
+		case Integers.XML_TYPE_CHOICE_END: //테이벌 리스트
 			mType = mListEPStory [mIngameIndex].type;
 			loadIngameData ();
 			break;
 
-		case 2001: //팝업 호감도
+		case Integers.XML_POPUP_LOVE: //팝업 호감도
 			openPopup_LovePlus ();
 			isActionLovePopup = true;
 			break;
@@ -748,7 +748,7 @@ public class IngameScene : Base
 		// At the end of an intro, the intro flag is saved and the scene returns to the episode
 		// list. For a story, completion and the next story index are saved only the first time it
 		// is finished, so replays do not move progress forward.
-		case 100: //에피소드 스토리 끝
+		case Integers.XML_TYPE_STORY_END: //에피소드 스토리 끝
 			if(!UserInfoManager.instance().getSaveIntro(mEP_Index))
 			{
 				Base.Instance.sendRetention("Intro_" + mEP_Index);
@@ -797,7 +797,7 @@ public class IngameScene : Base
 
 			break;
 			
-		case 2002:
+		case Integers.XML_POPUP_ENDING:
 			mTalkWidget.SetActive(false);
 			string __epTitle = mListEPStory [mIngameIndex].ep_title;
 			string __endingTitle = mListEPStory [mIngameIndex].ending_title;
@@ -819,12 +819,12 @@ public class IngameScene : Base
 			initData(mEP_Index, mCh_Type);
 			break;
 
-		case 200://에피소드에 끝을 알림..
+		case Integers.XML_TYPE_EPISODE_END://에피소드에 끝을 알림..
 			Debug.Log("엔딩 저장 및 데이터초기화 ");
 			initData(mEP_Index, mCh_Type);
 			BCSceneManager.Instance.Action (BCSceneManager.ACTION.ACTION_POPFORNAME, "EpisodeScene", null);
 			break;
-		case 3000:
+		case Integers.XML_TYPE_REPLAY_END:
 			Base.Instance.SoundPlayBgmSE("BGM", "2_ShootAhead");
 			BCSceneManager.Instance.Action(BCSceneManager.ACTION.ACTION_POP, null, null);		
 			break;
@@ -3352,10 +3352,10 @@ public class IngameScene : Base
 		// Back is ignored on illustration, affection-popup and ending rows, so these cannot be
 		// left halfway.
 		if(mListEPStory[mIngameIndex].animation.Equals("Illust") ||
-			mListEPStory[mIngameIndex].type == 2001 ||
-			mListEPStory[mIngameIndex].type == 100 ||
-			mListEPStory[mIngameIndex].type == 2002 ||
-			mListEPStory[mIngameIndex].type == 200)//에피소드에 끝을 알림
+			mListEPStory[mIngameIndex].type == Integers.XML_POPUP_LOVE ||
+			mListEPStory[mIngameIndex].type == Integers.XML_TYPE_STORY_END ||
+			mListEPStory[mIngameIndex].type == Integers.XML_POPUP_ENDING ||
+			mListEPStory[mIngameIndex].type == Integers.XML_TYPE_EPISODE_END)//에피소드에 끝을 알림
 		{
 			return;
 		}
