@@ -2243,7 +2243,7 @@ public class IngameScene : Base
 	public void onClickGlass()
 	{
 		// Opens the magnifier purchase for this episode with a price of 50.
-		Base.Instance.openPopup_Glass(mEP_Index,50);
+		Base.Instance.openPopup_Glass(mEP_Index,Integers.Price_Glass);
 	}
 	#endregion
 
