@@ -1056,7 +1056,7 @@ public class IngameScene : Base
 			else
 			{
 				Character_L.SetActive(true);
-				string __face4 = data.character_L_face;
+				string __faceL = data.character_L_face;
 				if(data.character_L.Equals("b1_changshick"))
 				{
 					string __lookPath = string.Format ("Spine/{0}_SkeletonData", data.character_L);
@@ -1082,7 +1082,7 @@ public class IngameScene : Base
 						mSpine_Ch_L.Initialize (true);
 					}
 
-					mSpine_Ch_L.state.SetAnimation (0, __face4, false);
+					mSpine_Ch_L.state.SetAnimation (0, __faceL, false);
 
 				}
 				else
@@ -1109,7 +1109,7 @@ public class IngameScene : Base
 						mSpine_Ch_L.initialSkinName = "look1";
 						mSpine_Ch_L.Initialize (true);
 					}
-					mSpine_Ch_L.state.SetAnimation (0, __face4, false);
+					mSpine_Ch_L.state.SetAnimation (0, __faceL, false);
 
 				}
 
@@ -1124,7 +1124,7 @@ public class IngameScene : Base
 		else if (!data.character_C.Equals (string.Empty)) 
 		{
 			Character_C.SetActive (true);
-			string __face5 = data.character_C_face;
+			string __faceC = data.character_C_face;
 			if(data.character_C.Equals("b1_changshick"))
 			{
 				string __lookPath = string.Format ("Spine/{0}_SkeletonData", data.character_C);
@@ -1149,7 +1149,7 @@ public class IngameScene : Base
 					mSpine_Ch_C.initialSkinName = UserInfoManager.instance ().getSaveHeroLook_Skin ();
 					mSpine_Ch_C.Initialize (true);
 				}
-				mSpine_Ch_C.state.SetAnimation (0, __face5, false);
+				mSpine_Ch_C.state.SetAnimation (0, __faceC, false);
 
 			}
 
@@ -1179,7 +1179,7 @@ public class IngameScene : Base
 					mSpine_Ch_C.Initialize (true);
 				}
 
-				mSpine_Ch_C.state.SetAnimation (0, __face5, false);
+				mSpine_Ch_C.state.SetAnimation (0, __faceC, false);
 			}
 
 		}
@@ -1191,7 +1191,7 @@ public class IngameScene : Base
 		else if (!data.character_R.Equals (string.Empty)) 
 		{
 			Character_R.SetActive (true);
-			string __face6 = data.character_R_face;
+			string __faceR = data.character_R_face;
 			if(data.character_R.Equals("b1_changshick"))
 			{
 				string __lookPath = string.Format ("Spine/{0}_SkeletonData", data.character_R);
@@ -1216,7 +1216,7 @@ public class IngameScene : Base
 					mSpine_Ch_R.Initialize (true);
 				}
 
-				mSpine_Ch_R.state.SetAnimation (0, __face6, false);
+				mSpine_Ch_R.state.SetAnimation (0, __faceR, false);
 			}
 
 			else 
@@ -1245,7 +1245,7 @@ public class IngameScene : Base
 					mSpine_Ch_R.Initialize (true);
 				}
 
-				mSpine_Ch_R.state.SetAnimation (0, __face6, false);
+				mSpine_Ch_R.state.SetAnimation (0, __faceR, false);
 			}
 
 			if(data.character_R.Contains("g4_magicgirl"))
@@ -1370,8 +1370,8 @@ public class IngameScene : Base
 
 				Debug.Log("Out Character_L.transform.localRotation.y : " + Character_L.transform.localRotation.y + " // y_ : " + __y);
 
-				float __n = mSpine_Ch_L.transform.localRotation.y;
-				if(0f >= __n)
+				float __rotY = mSpine_Ch_L.transform.localRotation.y;
+				if(0f >= __rotY)
 				{
 					mSpine_Ch_L.transform.localRotation = new Quaternion (0f, 180f, 0f, 0f);
 				}else
@@ -2397,14 +2397,14 @@ public class IngameScene : Base
 			mListEPStory[mIngameIndex].choice_love_point_3
 		};
 
-		int num = int.Parse(button.name.Substring(7));
+		int _btnNum = int.Parse(button.name.Substring(7));
 
 		int _action_num = mListEPStory[mIngameIndex].action_num;
-		Debug.Log ("mListEPStory[mIngameIndex].action_num : " + mListEPStory [mIngameIndex].action_num + "  버튼 번호 : " + num);
+		Debug.Log ("mListEPStory[mIngameIndex].action_num : " + mListEPStory [mIngameIndex].action_num + "  버튼 번호 : " + _btnNum);
 
 		// action_num is 1-based while button names are 0-based. This branch is taken when the
 		// pressed button is the paid action choice.
-		if (num + 1 == _action_num) 
+		if (_btnNum + 1 == _action_num) 
 		{
 
 			
@@ -2419,14 +2419,14 @@ public class IngameScene : Base
 					Debug.Log("다시 시작했을때 액션택택지는 가지고 있지만 해당 선택지 선택한게 초기화 되므로 이걸 다시 한번 체크");
 					mChoiceLove = action_point[_action_num - 1];
 					
-					UserInfoManager.instance().setSaveSelectChoiceBtnPoint(mEP_Index, mEP_Story_Index,mListEPStory[mIngameIndex].choice_num,action_point[num]);
+					UserInfoManager.instance().setSaveSelectChoiceBtnPoint(mEP_Index, mEP_Story_Index,mListEPStory[mIngameIndex].choice_num,action_point[_btnNum]);
 					UserInfoManager.instance().setSaveLovePoint(mEP_Index, mCh_Type,UserInfoManager.instance().getSaveLovePoint(mEP_Index, mCh_Type) + mChoiceLove);
 					UserInfoManager.instance().setSaveSelectChoiceNum(mEP_Index, mEP_Story_Index, mListEPStory [mIngameIndex].choice_num, true);
 
 
-					Debug.Log("한번도 선택 안함 // 누른호감도저장 : " + UserInfoManager.instance().getSaveSelectChoiceBtnPoint(mEP_Index, mEP_Story_Index,num));
+					Debug.Log("한번도 선택 안함 // 누른호감도저장 : " + UserInfoManager.instance().getSaveSelectChoiceBtnPoint(mEP_Index, mEP_Story_Index,_btnNum));
 
-					addLovePointAction(num);
+					addLovePointAction(_btnNum);
 					setTopUI(false);
 					
 				}
@@ -2434,7 +2434,7 @@ public class IngameScene : Base
 				else 
 				{
 					int _beforePoint = UserInfoManager.instance().getSaveSelectChoiceBtnPoint(mEP_Index, mEP_Story_Index,mListEPStory [mIngameIndex].choice_num);
-					int _pointPlus 	 = action_point[num];
+					int _pointPlus 	 = action_point[_btnNum];
 
 
 					if(_beforePoint != _pointPlus)
@@ -2445,13 +2445,13 @@ public class IngameScene : Base
 						int love = UserInfoManager.instance ().getSaveLovePoint (mEP_Index, mCh_Type);
 
 						UserInfoManager.instance ().setSaveLovePoint (mEP_Index, mCh_Type, love + _beforeMinusPlus);
-						UserInfoManager.instance ().setSaveSelectChoiceBtnPoint (mEP_Index, mEP_Story_Index, mListEPStory [mIngameIndex].choice_num, action_point [num]);
+						UserInfoManager.instance ().setSaveSelectChoiceBtnPoint (mEP_Index, mEP_Story_Index, mListEPStory [mIngameIndex].choice_num, action_point [_btnNum]);
 						UserInfoManager.instance ().setSaveSelectChoiceNum (mEP_Index, mEP_Story_Index, mListEPStory [mIngameIndex].choice_num, true);
-						UserInfoManager.instance ().setSaveSelectChoiceBtnIndex (mEP_Index, mEP_Story_Index, mListEPStory [mIngameIndex].choice_num, num);
+						UserInfoManager.instance ().setSaveSelectChoiceBtnIndex (mEP_Index, mEP_Story_Index, mListEPStory [mIngameIndex].choice_num, _btnNum);
 
 						mChoiceLove = _beforeMinusPlus;
 
-						addLovePointAction (num);
+						addLovePointAction (_btnNum);
 						setTopUI (false);
 					} 
 
@@ -2485,11 +2485,11 @@ public class IngameScene : Base
 					{
 						mChoiceLove = action_point[_action_num - 1];
 
-						UserInfoManager.instance().setSaveSelectChoiceBtnPoint(mEP_Index, mEP_Story_Index,mListEPStory[mIngameIndex].choice_num,action_point[num]);
+						UserInfoManager.instance().setSaveSelectChoiceBtnPoint(mEP_Index, mEP_Story_Index,mListEPStory[mIngameIndex].choice_num,action_point[_btnNum]);
 						UserInfoManager.instance().setSaveLovePoint(mEP_Index, mCh_Type,UserInfoManager.instance().getSaveLovePoint(mEP_Index, mCh_Type) + mChoiceLove);
 						UserInfoManager.instance().setSaveSelectChoiceNum(mEP_Index, mEP_Story_Index, mListEPStory [mIngameIndex].choice_num, true);
 
-						Debug.Log("한번도 선택 안함 // 누른호감도저장 : " + UserInfoManager.instance().getSaveSelectChoiceBtnPoint(mEP_Index, mEP_Story_Index,num));
+						Debug.Log("한번도 선택 안함 // 누른호감도저장 : " + UserInfoManager.instance().getSaveSelectChoiceBtnPoint(mEP_Index, mEP_Story_Index,_btnNum));
 
 
 					}
@@ -2506,7 +2506,7 @@ public class IngameScene : Base
 						mChoiceLove = Mathf.Abs(_beforeSelectPoint - action_point[(_action_num - 1)]);
 						Debug.Log("Mathf.Abs(beforeSelectPoint - action_point[(action_num - 1)]) : " + Mathf.Abs(_beforeSelectPoint - action_point[(_action_num - 1)]));
 
-						UserInfoManager.instance().setSaveSelectChoiceBtnPoint(mEP_Index, mEP_Story_Index,mListEPStory[mIngameIndex].choice_num,action_point[num]);
+						UserInfoManager.instance().setSaveSelectChoiceBtnPoint(mEP_Index, mEP_Story_Index,mListEPStory[mIngameIndex].choice_num,action_point[_btnNum]);
 						UserInfoManager.instance().setSaveLovePoint(mEP_Index, mCh_Type, __love + mChoiceLove);
 
 
@@ -2535,29 +2535,29 @@ public class IngameScene : Base
 		
 			if(!UserInfoManager.instance().getSaveSelectChoiceNum(mEP_Index, mEP_Story_Index, mListEPStory [mIngameIndex].choice_num))
 			{
-				mChoiceLove = action_point[num];
+				mChoiceLove = action_point[_btnNum];
 				
 				UserInfoManager.instance().setSaveSelectChoiceNum(mEP_Index, mEP_Story_Index, mListEPStory [mIngameIndex].choice_num, true);
-				UserInfoManager.instance().setSaveSelectChoiceBtnIndex(mEP_Index, mEP_Story_Index,mListEPStory[mIngameIndex].choice_num,num);
+				UserInfoManager.instance().setSaveSelectChoiceBtnIndex(mEP_Index, mEP_Story_Index,mListEPStory[mIngameIndex].choice_num,_btnNum);
 				UserInfoManager.instance().setSaveSelectChoiceBtnPoint(mEP_Index, mEP_Story_Index,mListEPStory[mIngameIndex].choice_num,mChoiceLove);
 				UserInfoManager.instance().setSaveLovePoint(mEP_Index, mCh_Type,UserInfoManager.instance().getSaveLovePoint(mEP_Index, mCh_Type) + mChoiceLove);
 
-				Debug.Log("LLLLLLL   mChoiceLove : " + mChoiceLove + "// num : " + num + " // 저장된선택지점수 : " + UserInfoManager.instance().getSaveSelectChoiceBtnPoint(mEP_Index, mEP_Story_Index,num));
+				Debug.Log("LLLLLLL   mChoiceLove : " + mChoiceLove + "// num : " + _btnNum + " // 저장된선택지점수 : " + UserInfoManager.instance().getSaveSelectChoiceBtnPoint(mEP_Index, mEP_Story_Index,_btnNum));
 
 				// The index is moved forward here, and the heart handler moves it forward again
 				// when its tween ends. So the row after this one is skipped.
 				mIngameIndex++;
 
 
-				addLovePointAction(num);
+				addLovePointAction(_btnNum);
 				setTopUI(false);
 			}
 			else
 			{
-				Debug.Log("저장 번호 : " + UserInfoManager.instance().getSaveSelectChoiceBtnIndex(mEP_Index,mEP_Story_Index,mListEPStory [mIngameIndex].choice_num) + " // 누른 인덱스 : " + num);
+				Debug.Log("저장 번호 : " + UserInfoManager.instance().getSaveSelectChoiceBtnIndex(mEP_Index,mEP_Story_Index,mListEPStory [mIngameIndex].choice_num) + " // 누른 인덱스 : " + _btnNum);
 				// Once a free action-row choice has been made, only the same button continues the
 				// script. Any other button is ignored.
-				if(UserInfoManager.instance().getSaveSelectChoiceBtnIndex(mEP_Index,mEP_Story_Index, mListEPStory[mIngameIndex].choice_num) == num)
+				if(UserInfoManager.instance().getSaveSelectChoiceBtnIndex(mEP_Index,mEP_Story_Index, mListEPStory[mIngameIndex].choice_num) == _btnNum)
 				{
 
 					
@@ -2891,9 +2891,9 @@ public class IngameScene : Base
 			talkbox.GetComponent<TweenPosition>().PlayForward();
 		}
 		
-		string __ch3 = string.Format("Image/Chracter/{0}", data.character_O);
+		string __chPath = string.Format("Image/Chracter/{0}", data.character_O);
 
-		talkbox.transform.FindChild("Ch_Crop").FindChild("Character").GetComponent<UI2DSprite>().sprite2D = Resources.Load<Sprite>(__ch3);
+		talkbox.transform.FindChild("Ch_Crop").FindChild("Character").GetComponent<UI2DSprite>().sprite2D = Resources.Load<Sprite>(__chPath);
 		talkbox.transform.FindChild("Ch_Crop").FindChild("Character").GetComponent<UI2DSprite>().MakePixelPerfect();
 
 		talkbox.transform.FindChild("Box").FindChild("bg").FindChild("_box").FindChild("Name").FindChild("Label").GetComponent<UILabel>().text = data.name;
@@ -3380,10 +3380,10 @@ public class IngameScene : Base
 	{
 		EventDelegate __eventDelegate = new EventDelegate(gameObject.GetComponent<IngameScene>(), eventName);
 		
-		EventDelegate.Parameter __paramInt = new EventDelegate.Parameter();
-		__paramInt.obj = objectParam;
-		__paramInt.expectedType = typeof(GameObject);
-		__eventDelegate.parameters[0] = __paramInt;
+		EventDelegate.Parameter __param = new EventDelegate.Parameter();
+		__param.obj = objectParam;
+		__param.expectedType = typeof(GameObject);
+		__eventDelegate.parameters[0] = __param;
 		
 		return __eventDelegate;
 	}
