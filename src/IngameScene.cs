@@ -1522,9 +1522,9 @@ public class IngameScene : Base
 				Character_R.GetComponent<TweenPosition> ().enabled = true;
 				mSpine_Ch_R.transform.localRotation = new Quaternion(0f, 180f, 0f, 0f);
 				// The slide runs from x 550 to x 200 at y -617.
-				Vector3 __toLookVector = new Vector3(550f ,-617f, 0f);
-				Vector3 __fromLookVector = new Vector3(200f ,-617f, 0f);
-				TweenPostionAnimation (Character_R, __toLookVector, __fromLookVector, 2.4f);				
+				Vector3 __slideFrom = new Vector3(550f ,-617f, 0f);
+				Vector3 __slideTo = new Vector3(200f ,-617f, 0f);
+				TweenPostionAnimation (Character_R, __slideFrom, __slideTo, 2.4f);				
 			
 				mSpine_Ch_R.state.SetAnimation(0, "face1_w" , true);
 				mSpine_Ch_R.state.Complete += OnCompleteRightRight_In;
@@ -3476,18 +3476,18 @@ public class IngameScene : Base
 					int __plusPoint = mSelectBtnMaxPoint - __beforeSelectPoint;
 					Debug.Log("2 . pointPlus : " + __plusPoint);
 
-					int __savePlus = UserInfoManager.instance().getSaveLovePoint(mEP_Index, mCh_Type);
+					int __savedLove = UserInfoManager.instance().getSaveLovePoint(mEP_Index, mCh_Type);
 					// The new total is stored as an absolute value, so the saved affection is
 					// never negative here.
-					int __minusPoint = Mathf.Abs(__savePlus + __plusPoint);
+					int __newLove = Mathf.Abs(__savedLove + __plusPoint);
 					mChoiceLove = __plusPoint;
-					Debug.Log("3 . 차감 포인트 : " + __minusPoint + "  //  mChoiceLove : " + mChoiceLove);
+					Debug.Log("3 . 차감 포인트 : " + __newLove + "  //  mChoiceLove : " + mChoiceLove);
 					UserInfoManager.instance().setSaveSelectChoiceBtnIndex(ep, story, __choice, btn_index);
 					// The stored button points come from the pressed button's own value
 					// (btn_point). The added amount comes from the best score held in
 					// mSelectBtnMaxPoint.
 					UserInfoManager.instance().setSaveSelectChoiceBtnPoint(ep, story, __choice, btn_point);
-					UserInfoManager.instance().setSaveLovePoint(ep, mCh_Type, __minusPoint);
+					UserInfoManager.instance().setSaveLovePoint(ep, mCh_Type, __newLove);
 					
 					
 					addLovePoint (btn_index);
