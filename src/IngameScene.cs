@@ -78,7 +78,7 @@ public class IngameScene : Base
 	private int mSelectChoice = -1;
 	private int mSelectBtnMaxIndex = -1;
 	private int mSelectBtnMaxPoint = -1;
-	private int mEP_Secial_CH = -1;
+	private int mEP_Special_CH = -1;
 
 	private GameObject mTempTalkBox = null;
 
@@ -366,7 +366,7 @@ public class IngameScene : Base
 				{
 					mEP_Index = int.Parse (__datas [0]);
 					mEP_Story_Index = int.Parse (__datas [1]);
-					mEP_Secial_CH = int.Parse (__datas [2]);
+					mEP_Special_CH = int.Parse (__datas [2]);
 				}
 				else 
 				{
@@ -434,7 +434,7 @@ public class IngameScene : Base
 
 				if(mEP_Story_Index == 4 || mEP_Story_Index == 6)
 				{
-					__path = string.Format("Xml/Episode/EP_{0}/Story_{1}_{2}", mEP_Index, mEP_Story_Index, mEP_Secial_CH);
+					__path = string.Format("Xml/Episode/EP_{0}/Story_{1}_{2}", mEP_Index, mEP_Story_Index, mEP_Special_CH);
 
 				}
 				else
@@ -2367,7 +2367,7 @@ public class IngameScene : Base
 		Table_Kakao.repositionNow = true;
 	}
 	
-	private IEnumerable kakaoCorutine(xmlData Data)
+	private IEnumerable kakaoCoroutine(xmlData Data)
 	{
 		
 		kakaoLayout(Data);				
