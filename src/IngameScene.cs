@@ -238,7 +238,7 @@ public class IngameScene : Base
 
 
 
-	void OnCompleteCh2(Spine.AnimationState state, int trackIndex, int loopCount)
+	void OnCompleteCh_L_R(Spine.AnimationState state, int trackIndex, int loopCount)
 	{
 		if(state.GetCurrent(trackIndex).ToString().Equals("face1_w"))
 		{
@@ -276,7 +276,7 @@ public class IngameScene : Base
 		}
 	}
 
-	void OnCompleteCh3(Spine.AnimationState state, int trackIndex, int loopCount)
+	void OnCompleteCh_C_R(Spine.AnimationState state, int trackIndex, int loopCount)
 	{
 		if(state.GetCurrent(trackIndex).ToString().Equals("face1_w"))
 		{
@@ -1574,8 +1574,8 @@ public class IngameScene : Base
 				TweenPostionAnimation (Character_L, Integers.WALK_TO [0], Integers.WALK_FROM, 1.5f);				
 				
 				mSpine_Ch_L.state.SetAnimation(0, "face1_w" , true);
-				mSpine_Ch_L.state.Complete += OnCompleteCh2;
-				mSpine_Ch_R.state.Complete += OnCompleteCh2;
+				mSpine_Ch_L.state.Complete += OnCompleteCh_L_R;
+				mSpine_Ch_R.state.Complete += OnCompleteCh_L_R;
 				mTempChL = mSpine_Ch_L;
 				mTempChR = mSpine_Ch_R;
 			}
@@ -1609,8 +1609,8 @@ public class IngameScene : Base
 				
 				mSpine_Ch_L.state.SetAnimation(0, "face1_w" , true);
 				mSpine_Ch_R.state.SetAnimation(0, "face1_w" , true);
-				mSpine_Ch_L.state.Complete += OnCompleteCh2;
-				mSpine_Ch_R.state.Complete += OnCompleteCh2;
+				mSpine_Ch_L.state.Complete += OnCompleteCh_L_R;
+				mSpine_Ch_R.state.Complete += OnCompleteCh_L_R;
 
 				mTempChL = mSpine_Ch_L;
 				mTempChR = mSpine_Ch_R;
@@ -1643,8 +1643,8 @@ public class IngameScene : Base
 				
 				mSpine_Ch_C.state.SetAnimation(0, "face1_w" , true);
 				mSpine_Ch_R.state.SetAnimation(0, "face1_w" , true);
-				mSpine_Ch_C.state.Complete += OnCompleteCh3;
-				mSpine_Ch_R.state.Complete += OnCompleteCh2;
+				mSpine_Ch_C.state.Complete += OnCompleteCh_C_R;
+				mSpine_Ch_R.state.Complete += OnCompleteCh_L_R;
 
 				mTempChC = mSpine_Ch_C;
 				mTempChR = mSpine_Ch_R;
@@ -1704,7 +1704,7 @@ public class IngameScene : Base
 				TweenPostionAnimation (Character_R, Integers.WALK_FROM, Integers.WALK_TO [2], 2.4f);				
 				
 				mSpine_Ch_R.state.SetAnimation(0, "face1_w" , true);
-				mSpine_Ch_R.state.Complete += OnCompleteCh2;
+				mSpine_Ch_R.state.Complete += OnCompleteCh_L_R;
 
 				mTempChR = mSpine_Ch_R;
 			}
@@ -1727,7 +1727,7 @@ public class IngameScene : Base
 				TweenPostionAnimation (Character_R, Integers.WALK_TO [2], Integers.WALK_FROM, 2.4f);				
 				
 				mSpine_Ch_R.state.SetAnimation(0, "face1_w" , true);
-				mSpine_Ch_R.state.Complete += OnCompleteCh2;
+				mSpine_Ch_R.state.Complete += OnCompleteCh_L_R;
 
 				mTempChR = mSpine_Ch_R;
 			}
@@ -1748,7 +1748,7 @@ public class IngameScene : Base
 				TweenPostionAnimation (Character_C, Integers.WALK_FROM, Integers.WALK_TO [1], 2.4f);				
 
 				mSpine_Ch_C.state.SetAnimation(0, "face1_w" , true);
-				mSpine_Ch_C.state.Complete += OnCompleteCh3;
+				mSpine_Ch_C.state.Complete += OnCompleteCh_C_R;
 
 				mTempChC = mSpine_Ch_C;
 
@@ -1766,7 +1766,7 @@ public class IngameScene : Base
 				TweenPostionAnimation (Character_C, Integers.WALK_TO [1], Integers.WALK_FROM, 2.4f);				
 				
 				mSpine_Ch_C.state.SetAnimation(0, "face1_w" , true);
-				mSpine_Ch_C.state.Complete += OnCompleteCh3;
+				mSpine_Ch_C.state.Complete += OnCompleteCh_C_R;
 
 				mTempChC = mSpine_Ch_C;
 			}
@@ -1789,7 +1789,7 @@ public class IngameScene : Base
 				TweenPostionAnimation (Character_C, Integers.WALK_FROM, Integers.WALK_TO [1], 2.4f);				
 				
 				mSpine_Ch_C.state.SetAnimation(0, "face1_w" , true);
-				mSpine_Ch_C.state.Complete += OnCompleteCh3;
+				mSpine_Ch_C.state.Complete += OnCompleteCh_C_R;
 				mTempChC = mSpine_Ch_C;
 
 				Character_R.GetComponent<TweenPosition> ().enabled = true;
@@ -1797,7 +1797,7 @@ public class IngameScene : Base
 				TweenPostionAnimation (Character_R, Integers.WALK_FROM, Integers.WALK_TO [2], 2.4f);				
 				
 				mSpine_Ch_R.state.SetAnimation(0, "face1_w" , true);
-				mSpine_Ch_R.state.Complete += OnCompleteCh3;
+				mSpine_Ch_R.state.Complete += OnCompleteCh_C_R;
 
 				mTempChR = mSpine_Ch_R;
 
@@ -1818,7 +1818,7 @@ public class IngameScene : Base
 				mSpine_Ch_C.transform.localRotation = new Quaternion(0f, 180f, 0f, 0f);
 				TweenPostionAnimation (Character_C, Integers.WALK_TO [1], Integers.WALK_FROM, 2.4f);			
 				mSpine_Ch_C.state.SetAnimation(0, "face1_w" , true);
-				mSpine_Ch_C.state.Complete += OnCompleteCh3;
+				mSpine_Ch_C.state.Complete += OnCompleteCh_C_R;
 				mTempChC = mSpine_Ch_C;
 
 				Character_R.GetComponent<TweenPosition> ().enabled = true;
@@ -1826,7 +1826,7 @@ public class IngameScene : Base
 				TweenPostionAnimation (Character_R, Integers.WALK_TO [2], Integers.WALK_FROM, 2.4f);				
 
 				mSpine_Ch_R.state.SetAnimation(0, "face1_w" , true);
-				mSpine_Ch_R.state.Complete += OnCompleteCh3;
+				mSpine_Ch_R.state.Complete += OnCompleteCh_C_R;
 				mTempChR = mSpine_Ch_R;
 
 			}
@@ -1955,7 +1955,7 @@ public class IngameScene : Base
 	}
 
 
-	private IEnumerator BBB ()
+	private IEnumerator CoroutineClearKakaoOff ()
 	{
 
 		yield return new WaitForSeconds (2);
