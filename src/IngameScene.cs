@@ -339,8 +339,8 @@ public class IngameScene : Base
 
 				// Expects "Replay_Ending_<ep>_<ending>". Splitting on '_' gives the episode at [2]
 				// and the ending at [3], so "Replay_Ending_3_1" gives ep 3, ending 1.
-				int __ep = int.Parse (__datas [2].ToString());
-				int __ending = int.Parse(__datas [3].ToString());
+				int __ep = int.Parse (__datas [2]);
+				int __ending = int.Parse(__datas [3]);
 
 				mEP_Index = __ep;
 				mCh_Type = __ending;
@@ -360,7 +360,7 @@ public class IngameScene : Base
 				// Normal format is "<ep>_<story>". Stories 4 and 6 carry a third part that picks
 				// their special script. Example: "3_4_1" loads Story_4_1 of episode 3.
 				string[] __datas = __ep_story_index.Split ('_');
-				int __Story = int.Parse (__datas [1].ToString ());
+				int __Story = int.Parse (__datas [1]);
 
 				if (__Story == 4 || __Story == 6) 
 				{
@@ -2336,7 +2336,7 @@ public class IngameScene : Base
 		{
 			
 			GameObject __item = Resources.Load ("Prefab/TalkBox/Prefab_Kakao_Right") as GameObject;
-			GameObject __listItem = Instantiate (__item) as GameObject;
+			GameObject __listItem = Instantiate (__item);
 			__listItem.transform.parent = Table_Kakao.transform;
 			__listItem.transform.localScale = new Vector3(1, 1, 1);
 			
@@ -2347,7 +2347,7 @@ public class IngameScene : Base
 		else
 		{
 			GameObject __item = Resources.Load ("Prefab/TalkBox/Prefab_Kakao_Left") as GameObject;
-			GameObject __listItem = Instantiate (__item) as GameObject;
+			GameObject __listItem = Instantiate (__item);
 			__listItem.transform.parent = Table_Kakao.transform;
 			__listItem.transform.localScale = new Vector3(1, 1, 1);
 			
@@ -2697,7 +2697,7 @@ public class IngameScene : Base
 		Base.Instance.SoundPlayBgmSE("SE","se_love_plus");
 		
 		GameObject __item = Resources.Load ("Prefab/Ingame/Prefab_Love_Point") as GameObject;
-		GameObject __loveItem = Instantiate (__item) as GameObject;
+		GameObject __loveItem = Instantiate (__item);
 		__loveItem.transform.parent = mBtn_Choice_Defalut[index].transform;
 		__loveItem.transform.localScale = new Vector3(1, 1, 1);
 		__loveItem.transform.localPosition = new Vector3(204.8f, 0, 0);
@@ -2716,7 +2716,7 @@ public class IngameScene : Base
 		Base.Instance.SoundPlayBgmSE("SE","se_love_plus");
 		
 		GameObject __item = Resources.Load ("Prefab/Ingame/Prefab_Love_Point") as GameObject;
-		GameObject __loveItem = Instantiate (__item) as GameObject;
+		GameObject __loveItem = Instantiate (__item);
 		__loveItem.transform.parent = mBtn_Choice_Action[index].transform;
 		__loveItem.transform.localScale = new Vector3(1, 1, 1);
 		__loveItem.transform.localPosition = new Vector3(204.8f, 0, 0);
@@ -3292,7 +3292,7 @@ public class IngameScene : Base
 
 	private void openPopup_LovePlus()
 	{
-		Popup_Love_Plus __popup = Instantiate(Resources.Load<Popup_Love_Plus>("Popup/Popup_Love_Plus")) as Popup_Love_Plus;
+		Popup_Love_Plus __popup = Instantiate(Resources.Load<Popup_Love_Plus>("Popup/Popup_Love_Plus"));
 		__popup.transform.parent = this.transform;
 		__popup.transform.localScale = new Vector3(1f, 1f, 1f);
 		__popup.transform.localPosition = new Vector3(0f, 0f, 0f);
