@@ -2351,8 +2351,7 @@ public class IngameScene : Base
 			__listItem.transform.parent = Table_Kakao.transform;
 			__listItem.transform.localScale = new Vector3(1, 1, 1);
 			
-			string name = data.name;
-			string __path = string.Format ("Image/Kakao/{0}", changeKakaoName(name));
+			string __path = string.Format ("Image/Kakao/{0}", changeKakaoName(data.name));
 			
 			__listItem.transform.FindChild ("img").GetComponent<UI2DSprite> ().sprite2D = Resources.Load<Sprite> (__path);
 			__listItem.transform.FindChild("name").GetComponent<UILabel>().text = data.name;
