@@ -6,7 +6,7 @@ using UnityEngine;
 /// </summary>
 public class Popup_Gem : BCLayer {
 
-    private bool IsTwitterAuntifivated = false;
+    private bool IsTwitterAuthenticated = false;
 
     public UI2DSprite Popup_BgSprite;
     public UI2DSprite Popup_In_Bg;
@@ -35,9 +35,9 @@ public class Popup_Gem : BCLayer {
     private bool isSendTwitter = false;
     private bool isSendFaceBook = false;
     private bool isSendKakaoStory = false;
-    private bool isSencdFacebookLike = false;
+    private bool isSendFacebookLike = false;
 
-    private bool isSendTwitterFlower = false;
+    private bool isSendTwitterFollower = false;
     private bool isSendYellowID = false;
 
     public int mIndex = -1;
@@ -324,11 +324,11 @@ public class Popup_Gem : BCLayer {
             case 1: // 트위터 팔로우
                 // Link events pay on return to the app, in OnApplicationPause, not on any
                 // confirmation from the site.
-                isSendTwitterFlower = true;
+                isSendTwitterFollower = true;
                 Application.OpenURL("https://twitter.example/studio");
                 break;
             case 2: // 페이스북 좋아요
-                isSencdFacebookLike = true;
+                isSendFacebookLike = true;
                 Application.OpenURL("https://facebook.example/studio");
                 break;
             case 3: // 카카오 스토리 팔로우
@@ -354,7 +354,7 @@ public class Popup_Gem : BCLayer {
         Debug.Log("OnTwitterAuth : " + res.IsSucceeded);
         if (res.IsSucceeded)
         {
-            IsTwitterAuntifivated = true;
+            IsTwitterAuthenticated = true;
             isActionEventBtn = false;
 
             // The post is sent again here because the tap that started auth did not post.
@@ -383,7 +383,7 @@ public class Popup_Gem : BCLayer {
 
     private void TwitterTextSend(string message)
     {
-        if (!IsTwitterAuntifivated)
+        if (!IsTwitterAuthenticated)
         {
             // The guard is released before auth so the user can tap again if auth is dropped.
             isActionEventBtn = false;
@@ -395,7 +395,7 @@ public class Popup_Gem : BCLayer {
 
     private void TwitterSendImage(string message, Texture2D tex)
     {
-        if (!IsTwitterAuntifivated)
+        if (!IsTwitterAuthenticated)
         {
             SA_Singleton<SPTwitter>.Instance.AuthenticateUser();
             Debug.Log("AA");
@@ -440,17 +440,17 @@ public class Popup_Gem : BCLayer {
                 SNSReward(mEventIndex);
             }
 
-            if (isSencdFacebookLike)
+            if (isSendFacebookLike)
             {
                 isActionEventBtn = false;
-                isSencdFacebookLike = false;
+                isSendFacebookLike = false;
                 SNSReward(mEventIndex);
             }
 
-            if (isSendTwitterFlower)
+            if (isSendTwitterFollower)
             {
                 isActionEventBtn = false;
-                isSendTwitterFlower = false;
+                isSendTwitterFollower = false;
                 SNSReward(mEventIndex);
             }
 
