@@ -61,7 +61,7 @@ public class Popup_Gem : BCLayer {
             }
             else {
                 mButton_Event[i].SetActive(true);
-                mButton_Event[i].transform.FindChild("Sprite").FindChild("Label").GetComponent<UILabel>().text = string.Empty + 3;
+                mButton_Event[i].transform.FindChild("Sprite").FindChild("Label").GetComponent<UILabel>().text = string.Empty + Integers.SHARE_GEM;
                 mButton_Event_On[i].SetActive(false);
 
 
@@ -81,7 +81,7 @@ public class Popup_Gem : BCLayer {
         int videoCnt = UserInfoManager.instance().getSaveVideoCnt();
         // Shows the count against the five-video daily cap, e.g. "2/5".
         Label_Video_Cnt.text = string.Format("{0}/5", videoCnt);
-        Label_Video_Reward.text = string.Format("{0}", 1);
+        Label_Video_Reward.text = string.Format("{0}", Integers.VIDEO_REWARD);
     }
 
     void OnEnable()
@@ -239,7 +239,7 @@ public class Popup_Gem : BCLayer {
         if(button.name.Equals("Free_5")) {
 
             // At five or more views the video is refused and isActionFree stays as it was.
-            if(UserInfoManager.instance().getSaveVideoCnt() >= 5) {
+            if(UserInfoManager.instance().getSaveVideoCnt() >= Integers.VIDEO_COUNT) {
                 Debug.LogError("비디오광고 5번 넘어감");
                 Base.Instance.showToast("비디오광고는 하루에 5번만 시청할 수 있습니다.");
 
@@ -417,9 +417,9 @@ public class Popup_Gem : BCLayer {
             Base.Instance.SoundPlayBgmSE("SE", "se_gem_add"); // 효과음
 
             UserInfoManager.instance().setSaveEvent(eventIndex);
-            UserInfoManager.instance().setAddGem(3); // 보석
+            UserInfoManager.instance().setAddGem(Integers.SHARE_GEM); // 보석
             Base.refresh();
-            Base.Instance.showToast(string.Format("{0} {1}", 3, "보석을 획득하였습니다!"));
+            Base.Instance.showToast(string.Format("{0} {1}", Integers.SHARE_GEM, "보석을 획득하였습니다!"));
             // Redraws the event buttons so the paid one shows as done.
             settingShareEventUI();
         }
@@ -473,8 +473,8 @@ public class Popup_Gem : BCLayer {
         // Read, add one, write back, e.g. 2 becomes 3 and the label shows "3/5".
         UserInfoManager.instance().setSaveVideoCnt(video_cnt + 1);
         Label_Video_Cnt.text = string.Format("{0}/5", UserInfoManager.instance().getSaveVideoCnt());
-        UserInfoManager.instance().setAddGem(1);
+        UserInfoManager.instance().setAddGem(Integers.VIDEO_REWARD);
         Base.refresh();
-        Base.Instance.showToast(string.Format("비디오광고 보상으로 {0} 보석을 획득했습니다!", 1));
+        Base.Instance.showToast(string.Format("비디오광고 보상으로 {0} 보석을 획득했습니다!", Integers.VIDEO_REWARD));
     }
 }
