@@ -288,29 +288,28 @@ public class Popup_Gem : BCLayer {
         isActionEventBtn = true;
 
         // Button names must be "Event_" and a number; the number is the event index 0 to 4.
-        int nNumber = int.Parse(button.name.Substring(6));
+        int eventIndex = int.Parse(button.name.Substring(6));
 
-        if (button.name.Equals("Event_" + nNumber))
+        if (button.name.Equals("Event_" + eventIndex))
         {
-            if (UserInfoManager.instance().getSaveEvent(nNumber))
+            if (UserInfoManager.instance().getSaveEvent(eventIndex))
             {
                 isActionEventBtn = false;
             }
             else {
                 isActionEventBtn = false;
                 
-                mEventIndex = nNumber;
+                mEventIndex = eventIndex;
                 EventLogic(mEventIndex);
             }
 
-            Debug.Log(nNumber + " : " + UserInfoManager.instance().getSaveEvent(nNumber));
+            Debug.Log(eventIndex + " : " + UserInfoManager.instance().getSaveEvent(eventIndex));
         }
 
         Base.Instance.SoundPlayBgmSE("SE", "se_button");
     }
 
     void EventLogic(int index) {
-        string msg = string.Empty;
         switch (index) {
             // Twitter share: posts a bundled image instead of a screenshot; the reward follows in
             // OnTwitterPost.
