@@ -38,8 +38,8 @@ public class SpecialPotion : MonoSingleton<SpecialPotion>
 	List<xmlStroeData> mListDataPotion;
 
 	string mCharacter_L = string.Empty;
-	string mCharecter_C = string.Empty;
-	string mCharecter_R = string.Empty;
+	string mCharacter_C = string.Empty;
+	string mCharacter_R = string.Empty;
 
 	GameObject mTempTalkBox;
 	string mTempName = string.Empty;
@@ -295,9 +295,9 @@ public class SpecialPotion : MonoSingleton<SpecialPotion>
 				
 				if(!data.character_C.Equals(string.Empty))
 				{
-					if(mCharecter_C.Equals(string.Empty))
+					if(mCharacter_C.Equals(string.Empty))
 					{
-			    		mCharecter_C = data.character_C;
+			    		mCharacter_C = data.character_C;
 						
 						createTalkBox(data, data.talk_type, mTalkBox_C_M);
 					}
@@ -309,9 +309,9 @@ public class SpecialPotion : MonoSingleton<SpecialPotion>
 				
 				if(!data.character_R.Equals(string.Empty))
 				{
-					if(mCharecter_R.Equals(string.Empty))
+					if(mCharacter_R.Equals(string.Empty))
 					{
-			  			mCharecter_R = data.character_R;
+			  			mCharacter_R = data.character_R;
 						// 대화창 만들기 
 						createTalkBox(data, data.talk_type, mTalkBox_R_M);
 					}
@@ -345,9 +345,9 @@ public class SpecialPotion : MonoSingleton<SpecialPotion>
 
 				if(!data.character_C.Equals(string.Empty))
 				{
-					if(mCharecter_C.Equals(string.Empty))
+					if(mCharacter_C.Equals(string.Empty))
 					{
-			  			mCharecter_C = data.character_C;
+			  			mCharacter_C = data.character_C;
 
 						// 대화창 만들기 
 						createTalkBox(data, data.talk_type, mTalkBox_C_T);	
@@ -393,7 +393,7 @@ public class SpecialPotion : MonoSingleton<SpecialPotion>
 				}
 			}
 
-			if(mCharecter_C.Equals(string.Empty) && data.character_C.Equals(string.Empty))
+			if(mCharacter_C.Equals(string.Empty) && data.character_C.Equals(string.Empty))
 			{
 				Character_C.SetActive(false);
 			}
@@ -422,7 +422,7 @@ public class SpecialPotion : MonoSingleton<SpecialPotion>
 			}
 
 			
-			if(mCharecter_R.Equals(string.Empty) && data.character_R.Equals(string.Empty))
+			if(mCharacter_R.Equals(string.Empty) && data.character_R.Equals(string.Empty))
 			{
 				Character_R.SetActive(false);
 			}
