@@ -90,7 +90,7 @@ public class SpecialPotion : MonoSingleton<SpecialPotion>
 
 		gameObject.SetActive (true);
 
-		mLabel_Price.text = 80.ToString ();
+		mLabel_Price.text = Integers.Price_Potion.ToString ();
 
 		if(mListPotion != null)
 		{
@@ -211,7 +211,7 @@ public class SpecialPotion : MonoSingleton<SpecialPotion>
 				{
 					Potion_Before.SetActive(true);
 
-					mLabel_Before_Price.text = string.Empty + 80;
+					mLabel_Before_Price.text = string.Empty + Integers.Price_Potion;
 
 					Potion_After.SetActive(false);
 				}
