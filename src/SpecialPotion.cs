@@ -175,7 +175,7 @@ public class SpecialPotion : MonoSingleton<SpecialPotion>
 			// With the talk already seen, skips forward to the first entry of type 100 so the
 			// dialogue is not replayed; if the list has no such entry the loop runs past the end
 			// and throws.
-			while(mListPotion[mPotionIndex].type != 100)
+			while(mListPotion[mPotionIndex].type != Integers.XML_TYPE_STORY_END)
 			{
 				mPotionIndex++;	
 			}
@@ -185,13 +185,13 @@ public class SpecialPotion : MonoSingleton<SpecialPotion>
 		// shop view. Other types do nothing, and the screen waits for the next tap.
 		switch(mListPotion[mPotionIndex].type)
 		{
-			case 1000 :
+			case Integers.XML_TYPE_TALK :
 			{
 				potionLayout (mListPotion[mPotionIndex]);
 			}
 			break;
 						
-			case 100 :
+			case Integers.XML_TYPE_STORY_END :
 			{
 				// Saved first so that reopening the screen skips the dialogue via the branch in
 				// settingPotion.
