@@ -616,7 +616,7 @@ public class SpecialPotion : MonoSingleton<SpecialPotion>
 
 		string name = changeName(data.name);
 
-		string tempPath = string.Empty;
+		string boxPath = string.Empty;
 
 
 		talkbox.transform.localPosition = Integers.CHARACTER_TALK_M_POSITION_INDEX[position];
@@ -625,14 +625,14 @@ public class SpecialPotion : MonoSingleton<SpecialPotion>
 
 		if(talk_type.Equals("M"))
 		{			
-			tempPath = string.Format("Image/TalkBox/M_{0}",name);
+			boxPath = string.Format("Image/TalkBox/M_{0}",name);
 		}
 		else
 		{
-			tempPath = string.Format("Image/TalkBox/T_{0}",name);			
+			boxPath = string.Format("Image/TalkBox/T_{0}",name);			
 		}
 		
-		talkbox.transform.FindChild("Box").GetComponent<UIButton>().normalSprite2D = Resources.Load<Sprite> (tempPath);
+		talkbox.transform.FindChild("Box").GetComponent<UIButton>().normalSprite2D = Resources.Load<Sprite> (boxPath);
 		
 		string tempMessage = string.Empty;
 
@@ -659,9 +659,9 @@ public class SpecialPotion : MonoSingleton<SpecialPotion>
 		// line becomes 26 characters.
 		if(data.message.Length <= 10)
 		{
-			string temp = new string(' ', 20);
+			string padding = new string(' ', 20);
 
-			tempMessage = string.Format("{0}{1}", tempMessage, temp);
+			tempMessage = string.Format("{0}{1}", tempMessage, padding);
 		}
 
 		talkbox.transform.FindChild("Box").FindChild("Name").GetComponent<UI2DSprite>().sprite2D = Resources.Load<Sprite> (namePath);
