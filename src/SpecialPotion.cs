@@ -819,7 +819,7 @@ public class SpecialPotion : MonoSingleton<SpecialPotion>
 		Base.Instance.openPopup_BuySpecaiPotion(string.Empty, mEP, name, potion_img, price);
 	}
 
-	int next=0;
+	int nextPotionIndex=0;
 
 	/// <summary>
 	/// Each call reveals the next of up to three potion objects; after the third, further calls
@@ -830,20 +830,20 @@ public class SpecialPotion : MonoSingleton<SpecialPotion>
 		Potion_Before.SetActive(false);				
 		Potion_After.SetActive(true);			
 		
-		if(next == 0)
+		if(nextPotionIndex == 0)
 		{
 			Obj_Potion[0].SetActive(true);
 		}
-		else if(next == 1)
+		else if(nextPotionIndex == 1)
 		{
 			Obj_Potion[1].SetActive(true);
 		}
-		else if(next == 2)
+		else if(nextPotionIndex == 2)
 		{
 			Obj_Potion[2].SetActive(true);
 		}
 				
-		next++;
+		nextPotionIndex++;
 	}
 
 	public void onClickStory(GameObject button)
