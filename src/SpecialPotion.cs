@@ -933,12 +933,12 @@ public class SpecialPotion : MonoSingleton<SpecialPotion>
 
 	private void openPopup_SpecailTry()
 	{
-		Popup_Room_DateTry Obj = (Popup_Room_DateTry) GameObject.Instantiate(Resources.Load<Popup_Room_DateTry>("Popup/Popup_Date_Try"));
-		Obj.transform.parent = transform;
-		Obj.transform.localScale = new Vector3(1f,1f,1f);
-		Obj.transform.localPosition = new Vector3(0f,0f,0f);
-		Obj.gameObject.SetActive(true);
+		Popup_Room_DateTry popup = GameObject.Instantiate(Resources.Load<Popup_Room_DateTry>("Popup/Popup_Date_Try"));
+		popup.transform.parent = transform;
+		popup.transform.localScale = new Vector3(1f,1f,1f);
+		popup.transform.localPosition = new Vector3(0f,0f,0f);
+		popup.gameObject.SetActive(true);
 		
-		BCSceneManager.Instance.CurrentScene().scene.GetComponent<BCScene>().AddLayer(Obj, "이래선... 여자친구가 생길 수가 없어...\n충전소를 이용해서라도 선물을 사줘보자!\n\n최선을 다해 노력해보는거야");
+		BCSceneManager.Instance.CurrentScene().scene.GetComponent<BCScene>().AddLayer(popup, "이래선... 여자친구가 생길 수가 없어...\n충전소를 이용해서라도 선물을 사줘보자!\n\n최선을 다해 노력해보는거야");
 	}	
 }
