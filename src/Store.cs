@@ -268,10 +268,10 @@ public class Store : MonoSingleton<Store> {
         }
         else {
             Look_Change();
-            int index2 = int.Parse (name.Substring(7));
-            int index3 = 3 - index2;
-             Debug.Log ("index : " + index2 + "  index_ (3 - index): " + index3 + " mListDataCloser[index].closer_index : " + mListDataCloser[index3].closer_index);
-            string skinName = changeSkinName(mListDataCloser[index3].closer_index);
+            int nameIndex = int.Parse (name.Substring(7));
+            int index = 3 - nameIndex;
+             Debug.Log ("index : " + nameIndex + "  index_ (3 - index): " + index + " mListDataCloser[index].closer_index : " + mListDataCloser[index].closer_index);
+            string skinName = changeSkinName(mListDataCloser[index].closer_index);
             mSpine_Test.initialSkinName = skinName;
             mSpine_Test.Initialize (true);
             mSpine_Test.state.Complete += new Spine.AnimationState.CompleteDelegate (OnComplete);
