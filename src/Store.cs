@@ -487,14 +487,14 @@ public class Store : MonoSingleton<Store> {
     #endregion Potion
     private int toggleIndex = 0;
     
-    private int toggleNum(string button) {
-        if(button.Equals("Closer")) {
+    private int toggleNum(string buttonName) {
+        if(buttonName.Equals("Closer")) {
             return 0;
         }
-        else if(button.Equals("Present")) {
+        else if(buttonName.Equals("Present")) {
             return 1;
         }
-        else if(button.Equals("Potion")) {
+        else if(buttonName.Equals("Potion")) {
             return 2;
         }
         return 0;
@@ -505,11 +505,11 @@ public class Store : MonoSingleton<Store> {
         
         // Unknown button names map to 0, which equals the initial toggleIndex, so they are
         // ignored.
-        int number = toggleNum (button.name);
+        int clickedIndex = toggleNum (button.name);
         
         // Re-clicking the active tab returns early, so its data is not rebuilt and the charm
         // animation is not restarted.
-        if(number == toggleIndex) {
+        if(clickedIndex == toggleIndex) {
             return;
         }
         if(button.name.Equals("Closer")) {
@@ -540,7 +540,7 @@ public class Store : MonoSingleton<Store> {
             mButton_Toggle[2].GetComponent<UIToggle>().value = true;
         }
         // Recorded last, so a tab counts as active only after its UI is built.
-        toggleIndex = number;
+        toggleIndex = clickedIndex;
     }
     
     #region SideButtonAction
