@@ -95,7 +95,7 @@ public class Store : MonoSingleton<Store> {
             mListCloser = new List<GameObject>();
             for(int i=0; i < mListDataCloser.Count;i++)
             {
-                GameObject clone = GameObject.Instantiate(mPrefab_Closer) as GameObject;
+                GameObject clone = GameObject.Instantiate(mPrefab_Closer);
                 clone.transform.parent = mStore_Closer_Grid.transform;
                 clone.transform.localPosition = new Vector3(0f,0f,0f);
                 clone.transform.localScale = new Vector3(1f,1f,1f);
@@ -368,7 +368,7 @@ public class Store : MonoSingleton<Store> {
             charUrl[2] = "img_girl_heroine3";
             for(int i=0; i < 3;i++)
             {
-                GameObject clone = GameObject.Instantiate(mPrefab_Present) as GameObject;
+                GameObject clone = GameObject.Instantiate(mPrefab_Present);
                 clone.transform.parent = mStore_Present_UI.transform;
                 // The three rows are stacked manually 210 units apart, with no grid involved.
                 clone.transform.localPosition = new Vector3(0f,0f+(i*-210f),0f);
@@ -437,7 +437,7 @@ public class Store : MonoSingleton<Store> {
             mListDataPotion = new List<xmlStroeData> ();
             mListDataPotion = XmlParser.Read <xmlStroeData>("Xml/Store/Potion", false, false);
             
-            GameObject clone = GameObject.Instantiate(mPrefab_Potion) as GameObject;
+            GameObject clone = GameObject.Instantiate(mPrefab_Potion);
             clone.transform.parent = mStore_Potion_UI.transform;
             clone.transform.localPosition = new Vector3(0f,0f,0f);
             clone.transform.localScale = new Vector3(1f,1f,1f);
