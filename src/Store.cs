@@ -176,7 +176,7 @@ public class Store : MonoSingleton<Store> {
     }
     
     private float myCharmFloat;
-    private int myCharmIndex = 0;
+    private int myCharmPercent = 0;
     
     /// <summary>
     /// Animates the charm bar in 0.01 steps, starting a new coroutine per step instead of looping.
@@ -517,12 +517,12 @@ public class Store : MonoSingleton<Store> {
             mButton_Toggle[0].GetComponent<UIToggle>().value = true;
             mButton_Toggle[1].GetComponent<UIToggle>().value = false;
             mButton_Toggle[2].GetComponent<UIToggle>().value = false;
-            myCharmIndex = UserInfoManager.instance().getSaveCharming();
+            myCharmPercent = UserInfoManager.instance().getSaveCharming();
             // Saved charm is an integer percent. For example 57 becomes 0.57 as the bar's target
             // fraction.
-            float crrFloat = myCharmIndex * 0.01f;
+            float crrFloat = myCharmPercent * 0.01f;
             StartCoroutine(ProgressCharmingStoreScene(crrFloat));
-            Debug.Log("my Charming : " + myCharmIndex + " // crrFloat : " + crrFloat);
+            Debug.Log("my Charming : " + myCharmPercent + " // crrFloat : " + crrFloat);
             
             
         }
