@@ -86,12 +86,12 @@ public class UserInfoManager
     public void setMinusGem(int minusGold)
     {
         int tempGold = SecurityPlayerPrefs.GetInt("gem", 0);
-        int plusGold = tempGold - minusGold;
+        int remainGold = tempGold - minusGold;
 
-        if(plusGold <= 0)
+        if(remainGold <= 0)
             SecurityPlayerPrefs.SetInt("gem", 0);
         else
-            SecurityPlayerPrefs.SetInt("gem", plusGold);
+            SecurityPlayerPrefs.SetInt("gem", remainGold);
     }
 
     public void setSaveOpenEpisode(int ep, bool flag)
