@@ -10,7 +10,7 @@ using System;
 /// </summary>
 public class Popup_Illust_MiniCut : BCLayer
 {
-	private bool IsTwitterAuntifivated = false;
+	private bool IsTwitterAuthenticated = false;
 
 	public GameObject Popup_Bg;
 	public GameObject mSprite_Img;
@@ -355,7 +355,7 @@ public class Popup_Illust_MiniCut : BCLayer
 	{
 		Debug.Log("OnTwitterAuth : " + res.IsSucceeded);
 		if(res.IsSucceeded) {
-			IsTwitterAuntifivated = true;
+			IsTwitterAuthenticated = true;
 
 			string snsName = String.Format("share_sns_{0}_{1}_{2}", mType_Ep, mType_Ch, mType_No);
 			Sprite snsImg = (Sprite)Singleton<AssetBundleManager>.Instance.getObject(snsName, typeof(Sprite)) as Sprite;
@@ -380,7 +380,7 @@ public class Popup_Illust_MiniCut : BCLayer
 	/// </summary>
 	private void TwitterSendImage(string message, Sprite Image)
 	{
-		if(!IsTwitterAuntifivated) 
+		if(!IsTwitterAuthenticated) 
 		{
 			SA_Singleton<SPTwitter>.Instance.AuthenticateUser();
 			Debug.Log("AA");
