@@ -86,10 +86,10 @@ public class Popup_Illust_MiniCut : BCLayer
 		UserInfoManager.instance().setSaveIllust(imgName,true);
 		mImg_Type = type;
 		mImgName = imgName;
-		string[] mEpsodeList = mImgName.Split('_');
-		mType_Ep = int.Parse(mEpsodeList[2]);
-		mType_Ch = int.Parse(mEpsodeList[3]);
-		mType_No = int.Parse(mEpsodeList[4]);
+		string[] nameParts = mImgName.Split('_');
+		mType_Ep = int.Parse(nameParts[2]);
+		mType_Ch = int.Parse(nameParts[3]);
+		mType_No = int.Parse(nameParts[4]);
 	
 		Debug.Log("imgName : " + imgName + " 세이브 뭐냐 Twitter: " + UserInfoManager.instance().getSaveIllustShare("Twitter", mImgName) + " // Twitter_Illust : " + UserInfoManager.instance().getSaveIllustShare("Twitter_Illust", mImgName));
 		Sprite m_img = Singleton<AssetBundleManager>.Instance.getObject(mImgName, typeof(Sprite)) as Sprite;
