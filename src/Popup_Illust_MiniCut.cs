@@ -247,7 +247,7 @@ public class Popup_Illust_MiniCut : BCLayer
 
 		if(!UserInfoManager.instance().getSaveIllustShare("Twitter_Illust", mImgName))
 		{
-			mBtn_Twitter.transform.FindChild("Gem").FindChild("Label").GetComponent<UILabel>().text = string.Format("{0}",  3);
+			mBtn_Twitter.transform.FindChild("Gem").FindChild("Label").GetComponent<UILabel>().text = string.Format("{0}",  Integers.SHARE_GEM);
 			mBtn_Twitter.transform.FindChild("Gem").gameObject.SetActive(true);
 		}else
 		{
@@ -405,16 +405,16 @@ public class Popup_Illust_MiniCut : BCLayer
 	{
 		if(mFacebook && !UserInfoManager.instance().getSaveIllustShare("Facebook", mImgName))
 		{
-			UserInfoManager.instance().setAddGem(3);
+			UserInfoManager.instance().setAddGem(Integers.SHARE_GEM);
 			UserInfoManager.instance().setSaveIllustShare("Facebook", mImgName, true);
-			Base.Instance.showToast(string.Format("{0} {1}", 3, "보석을 획득하였습니다!"));
+			Base.Instance.showToast(string.Format("{0} {1}", Integers.SHARE_GEM, "보석을 획득하였습니다!"));
 		}
 
 		if(!UserInfoManager.instance().getSaveIllustShare("Twitter_Illust", mImgName))
 		{
-			UserInfoManager.instance().setAddGem(3);
+			UserInfoManager.instance().setAddGem(Integers.SHARE_GEM);
 			UserInfoManager.instance().setSaveIllustShare("Twitter_Illust", mImgName, true);
-			Base.Instance.showToast(string.Format("{0} {1}", 3, "보석을 획득하였습니다!"));
+			Base.Instance.showToast(string.Format("{0} {1}", Integers.SHARE_GEM, "보석을 획득하였습니다!"));
 		}
 		Base.Instance.SoundPlayBgmSE ("SE", "se_gem_add");
 		Base.refresh();
