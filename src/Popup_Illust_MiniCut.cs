@@ -283,7 +283,7 @@ public class Popup_Illust_MiniCut : BCLayer
 
 		string snsName = String.Format("share_sns_{0}_{1}_{2}", mType_Ep, mType_Ch, mType_No);
 		Debug.Log("snsName : " + snsName);
-		Sprite snsImg = (Sprite)Singleton<AssetBundleManager>.Instance.getObject(snsName, typeof(Sprite)) as Sprite;
+		Sprite snsImg = (Sprite)Singleton<AssetBundleManager>.Instance.getObject(snsName, typeof(Sprite));
 		Object_Share.SetActive(true);
 		// The time of day is appended so repeated posts differ in text.
 		string share_ment = string.Format("{0}\n{1}", "뭇남자들이라면 한 번쯤 생각했을 투명인간 되기!\n드디어 기회가 생겼다?! #투명인간김창식 #투명인간 #김창식 #prilero #미연시  " + (System.DateTime.Now.ToString ("HH-mm-ss")), "https://share.example/app");
@@ -358,7 +358,7 @@ public class Popup_Illust_MiniCut : BCLayer
 			IsTwitterAuthenticated = true;
 
 			string snsName = String.Format("share_sns_{0}_{1}_{2}", mType_Ep, mType_Ch, mType_No);
-			Sprite snsImg = (Sprite)Singleton<AssetBundleManager>.Instance.getObject(snsName, typeof(Sprite)) as Sprite;
+			Sprite snsImg = (Sprite)Singleton<AssetBundleManager>.Instance.getObject(snsName, typeof(Sprite));
 
 			string share_ment = string.Format("{0}\n{1}", "뭇남자들이라면 한 번쯤 생각했을 투명인간 되기!\n드디어 기회가 생겼다?! #투명인간김창식 #투명인간 #김창식 #prilero #미연시  " + (System.DateTime.Now.ToString ("HH-mm-ss")), "https://share.example/app");
 			TwitterSendImage(share_ment, snsImg);
