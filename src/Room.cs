@@ -38,7 +38,7 @@ public class Room : MonoSingleton<Room>
     /// The array copies the statics at construction, so each Room starts its three bars at 0 and
     /// grows them in place during ProgressValue.
     /// </summary>
-    float[] CHARCTER_LOVE = new float[] { VALUE_1, VALUE_2, VALUE_3 };
+    float[] CHARACTER_LOVE = new float[] { VALUE_1, VALUE_2, VALUE_3 };
 
     bool isActionStory = false;
 
@@ -250,18 +250,18 @@ public class Room : MonoSingleton<Room>
 
         // Once the bar reaches the target it is set exactly; at 100 points or more it is held at
         // 1.
-        if (CHARCTER_LOVE[char_index] >= value_)
+        if (CHARACTER_LOVE[char_index] >= value_)
         {
             Progress.GetComponent<UIProgressBar>().value = value_;
-            if (CHARCTER_LOVE[char_index] >= 1.0f)
+            if (CHARACTER_LOVE[char_index] >= 1.0f)
             {
                 Progress.GetComponent<UIProgressBar>().value = 1.0f;
             }
         }
         else
         {
-            CHARCTER_LOVE[char_index] += 0.015f;
-            Progress.GetComponent<UIProgressBar>().value = CHARCTER_LOVE[char_index];
+            CHARACTER_LOVE[char_index] += 0.015f;
+            Progress.GetComponent<UIProgressBar>().value = CHARACTER_LOVE[char_index];
             yield return new WaitForSeconds(0.05f);
             // Each step starts a new coroutine, and the current one goes on to write the label for
             // every step.
