@@ -245,14 +245,14 @@ public class Room : MonoSingleton<Room>
         yield return new WaitForEndOfFrame();
 
         int ep = RoomScene._instance.crrEpisode;
-        int[] _value = { UserInfoManager.instance().getSaveLovePoint(ep, 0) + chargeCharming, UserInfoManager.instance().getSaveLovePoint(ep, 1) + chargeCharming, UserInfoManager.instance().getSaveLovePoint(ep, 2) + chargeCharming };
-        float value_ = _value[char_index] * 0.01f;
+        int[] lovePoints = { UserInfoManager.instance().getSaveLovePoint(ep, 0) + chargeCharming, UserInfoManager.instance().getSaveLovePoint(ep, 1) + chargeCharming, UserInfoManager.instance().getSaveLovePoint(ep, 2) + chargeCharming };
+        float targetValue = lovePoints[char_index] * 0.01f;
 
         // Once the bar reaches the target it is set exactly; at 100 points or more it is held at
         // 1.
-        if (CHARACTER_LOVE[char_index] >= value_)
+        if (CHARACTER_LOVE[char_index] >= targetValue)
         {
-            Progress.GetComponent<UIProgressBar>().value = value_;
+            Progress.GetComponent<UIProgressBar>().value = targetValue;
             if (CHARACTER_LOVE[char_index] >= 1.0f)
             {
                 Progress.GetComponent<UIProgressBar>().value = 1.0f;
@@ -271,13 +271,13 @@ public class Room : MonoSingleton<Room>
         string percent = string.Empty;
 
         // Points of 100 or more show as 100%.
-        if (_value[char_index] >= 100)
+        if (lovePoints[char_index] >= 100)
         {
             percent = "100%";
         }
         else
         {
-            percent = string.Format("{0}%", _value[char_index]);
+            percent = string.Format("{0}%", lovePoints[char_index]);
         }
 
         Label_Percent.GetComponent<UILabel>().text = percent;
@@ -367,9 +367,9 @@ public class Room : MonoSingleton<Room>
         MonoSingleton<Store>.Instance.mButton_Room.SetActive(false);
 
         mMyCham.SetActive(true);
-        float value_ = UserInfoManager.instance().getSaveCharming() * 0.01f;
+        float charmValue = UserInfoManager.instance().getSaveCharming() * 0.01f;
         // The charm bar is filled from the saved charm points divided by 100.
-        StartCoroutine(RoomScene.instance().ProgressCharmingRoomScene(value_));
+        StartCoroutine(RoomScene.instance().ProgressCharmingRoomScene(charmValue));
 
         MonoSingleton<Store>.Instance.mButton_Start_Now.SetActive(true);
         // In story-start mode the store tabs are hidden and the start button is shown;
