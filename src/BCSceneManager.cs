@@ -191,7 +191,7 @@ public class BCSceneManager : MonoSingleton<BCSceneManager>
         if (mStack.Count > 0 && !keepPrevious)
             mStack[mStack.Count - 1].scene.SetActive(false);
 
-        GameObject scene = (GameObject)UnityEngine.Object.Instantiate(prefab);
+        GameObject scene = UnityEngine.Object.Instantiate(prefab);
         scene.name = sceneName;
         scene.transform.parent = transform;
         scene.transform.localScale = Vector3.one;

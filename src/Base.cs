@@ -244,7 +244,7 @@ public class Base : BCScene
     /// </summary>
     T createPopup<T>(string prefabName) where T : BCLayer
     {
-        T popup = (T)Instantiate(Resources.Load<T>("Popup/" + prefabName));
+        T popup = Instantiate(Resources.Load<T>("Popup/" + prefabName));
         popup.transform.parent = BCSceneManager.Instance.CurrentScene().scene.transform;
         popup.transform.localScale = new Vector3(1f, 1f, 1f);
         popup.transform.localPosition = new Vector3(0f, 0f, 0f);
@@ -333,7 +333,7 @@ public class Base : BCScene
             return;
         }
 
-        Popup_DownLoad loader = (Popup_DownLoad)Instantiate(Resources.Load<Popup_DownLoad>("Popup/Popup_DownLoad"));
+        Popup_DownLoad loader = Instantiate(Resources.Load<Popup_DownLoad>("Popup/Popup_DownLoad"));
         loader.transform.parent = transform;
         loader.transform.localScale = new Vector3(1f, 1f, 1f);
         loader.transform.localPosition = new Vector3(0f, 0f, 0f);

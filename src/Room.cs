@@ -58,7 +58,7 @@ public class Room : MonoSingleton<Room>
         {
             if (i < 4)
             {
-                GameObject prefab = (GameObject)Instantiate(Prefab_Day);
+                GameObject prefab = Instantiate(Prefab_Day);
                 prefab.transform.parent = Object_Room.transform.FindChild("Month").FindChild("bg").transform;
                 prefab.transform.localPosition = new Vector3(0 + i * 87,0, 0);
                 prefab.transform.localScale = new Vector3(1, 1, 1);
@@ -72,7 +72,7 @@ public class Room : MonoSingleton<Room>
             }
             else
             {
-                GameObject prefab = (GameObject)Instantiate(Prefab_Day);
+                GameObject prefab = Instantiate(Prefab_Day);
                 prefab.transform.parent = Object_Room.transform.FindChild("Month").FindChild("bg").transform;
                 prefab.transform.localPosition = new Vector3(0 + (i - 4) * 87, -90, 0);
                 prefab.transform.localScale = new Vector3(1, 1, 1);
@@ -187,7 +187,7 @@ public class Room : MonoSingleton<Room>
 
         for (int i = 0; i < 3; ++i)
         {
-            GameObject prefab = (GameObject)Instantiate(Prefab_Love);
+            GameObject prefab = Instantiate(Prefab_Love);
             prefab.transform.parent = Object_Room.transform.FindChild("Love").FindChild("bg_").FindChild("bg_in").transform;
             prefab.transform.localPosition = new Vector3(0f, 0 + i * -112, 0);
             prefab.transform.transform.localScale = new Vector3(1, 1, 1);
