@@ -89,8 +89,8 @@ public class SpecialDate : MonoSingleton<SpecialDate>
         // Buy, story and give-up taps are ignored until face1_w has looped twice.
         isActionSpineStop = true;
 
-        CCCCCC++;
-        Debug.Log("ADFASDFASDFASDFADSADF : " + CCCCCC + " // " + isActionSpineStop);
+        mSettingDateCount++;
+        Debug.Log("ADFASDFASDFASDFADSADF : " + mSettingDateCount + " // " + isActionSpineStop);
 
         // The list and mEP are loaded only on the first call. The file number is episode+1, so
         // episode 0 reads Specail_Date_1.
@@ -112,7 +112,7 @@ public class SpecialDate : MonoSingleton<SpecialDate>
             DateItemUI();
         }
     }
-    int CCCCCC;
+    int mSettingDateCount;
 
     int next = 0;
 
