@@ -187,15 +187,15 @@ public class SpecialDate : MonoSingleton<SpecialDate>
         }
         // The card index comes from the button's great-grandparent name. Characters after the
         // twelfth are a 1-based number, so a trailing "3" gives Index 2.
-        string spitName = button.transform.parent.parent.parent.name;
-        string sName = spitName.Substring(12);
+        string cardName = button.transform.parent.parent.parent.name;
+        string cardNumber = cardName.Substring(12);
 
-        int Index = int.Parse(sName) - 1;
+        int Index = int.Parse(cardNumber) - 1;
 
-        string str = string.Format("{0} {1}", mListDate[Index].date_title_1, mListDate[Index].date_title_2);
+        string title = string.Format("{0} {1}", mListDate[Index].date_title_1, mListDate[Index].date_title_2);
         int price = mListDate[Index].price;
 
-        Base.Instance.openPopup_BuySpecailDate(str, mListDate[Index].date_present_img, mListDate[Index].date_ch_img, price, "", Index, "", "");
+        Base.Instance.openPopup_BuySpecailDate(title, mListDate[Index].date_present_img, mListDate[Index].date_ch_img, price, "", Index, "", "");
         Base.Instance.SoundPlayBgmSE("SE", "se_button");
     }
 
@@ -206,10 +206,10 @@ public class SpecialDate : MonoSingleton<SpecialDate>
             return;
         }
 
-        string spitName = button.transform.parent.parent.parent.name;
-        string sName = spitName.Substring(12);
+        string cardName = button.transform.parent.parent.parent.name;
+        string cardNumber = cardName.Substring(12);
 
-        int ch_Index = int.Parse(sName) - 1;
+        int ch_Index = int.Parse(cardNumber) - 1;
 
         int epSode = RoomScene.instance().crrEpisode;
 
