@@ -270,7 +270,7 @@ public class RoomScene : Base
             Store.Instance.onClickBackRoom();
             RoomSceneStoreCheck = false;
             // Invoked by name after 1 s to rerun the love UI once the return slide has begun.
-            Invoke("ABCD", 1f);
+            Invoke("InvokeLoveUI", 1f);
         }
         else
         {
@@ -278,7 +278,7 @@ public class RoomScene : Base
         }
     }
 
-    public void ABCD()
+    public void InvokeLoveUI()
     {
         StartCoroutine(Room.Instance.loveUICorutinue());
     }
