@@ -153,17 +153,17 @@ public class RoomScene : Base
         List<xmlStroeData> list = new List<xmlStroeData>();
         list = XmlParser.Read<xmlStroeData>("Xml/Store/Closer", false, false);
 
-        int ccount = 0;
+        int equippedCount = 0;
         for (int i = 0; i < list.Count; i++)
         {
             if (UserInfoManager.instance().getSaveEquipCloser(i))
             {
-                ccount++;
+                equippedCount++;
             }
         }
 
         // An empty or fully unequipped list still leaves closer 0 equipped.
-        if (ccount <= 0)
+        if (equippedCount <= 0)
         {
             UserInfoManager.instance().setSaveEquipCloser(0, true);
         }
