@@ -289,12 +289,12 @@ public class RoomScene : Base
     /// </summary>
     public EventDelegate eventDelegateTemplate(GameObject objectParam, string eventName)
     {
-        EventDelegate delegate1 = new EventDelegate(this.gameObject.GetComponent<RoomScene>(), eventName);
-        EventDelegate.Parameter par = new EventDelegate.Parameter();
-        par.obj = objectParam;
-        par.expectedType = typeof(GameObject);
+        EventDelegate eventDelegate = new EventDelegate(this.gameObject.GetComponent<RoomScene>(), eventName);
+        EventDelegate.Parameter parameter = new EventDelegate.Parameter();
+        parameter.obj = objectParam;
+        parameter.expectedType = typeof(GameObject);
 
-        delegate1.parameters[0] = par;
-        return delegate1;
+        eventDelegate.parameters[0] = parameter;
+        return eventDelegate;
     }
 }
