@@ -232,7 +232,7 @@ public class MainScene : Base
                 UserInfoManager.instance().setSaveDayCheck(dateString);
                 Debug.Log("처음 저장됨 ///  오늘 날짜 : " + dateString + " 저장된 날짜 : " + UserInfoManager.instance().getSaveDayCheck());
 
-                UserInfoManager.instance().setAddGem(5);
+                UserInfoManager.instance().setAddGem(Integers.DAY_CHECK_GEM);
 
                 Instance.openPopup_DayCheck();
             }
@@ -242,7 +242,7 @@ public class MainScene : Base
                 UserInfoManager.instance().setSaveDayCheck(dateString);
                 UserInfoManager.instance().setSaveVideoCnt(0);
 
-                UserInfoManager.instance().setAddGem(5);
+                UserInfoManager.instance().setAddGem(Integers.DAY_CHECK_GEM);
 
                 Instance.openPopup_DayCheck();
                 Debug.Log("날짜 저장되있고 다시 세이브 ///  오늘 날짜 : " + dateString + " 저장된 날짜 : " + UserInfoManager.instance().getSaveDayCheck());
