@@ -208,8 +208,8 @@ public class MainScene : Base
 
         try
         {
-            JSONObject obj = new JSONObject(www.text);
-            JSONObject jsonData_Item = obj.GetField("Item");
+            JSONObject response = new JSONObject(www.text);
+            JSONObject jsonData_Item = response.GetField("Item");
             // Expects {"Item":[{"servertime":"..."}]}; an empty list or a missing field throws,
             // which is caught and logged below.
             JSONObject jsonData_One = jsonData_Item.list[0];
