@@ -10,7 +10,7 @@ public class Love_Prefab : MonoBehaviour {
 	public UILabel Label_Percent;
 	public GameObject Sprite_Char;
 	public GameObject[] Sprite_Illust_Save;
-	private float VALUE = 0.0f;
+	private float mProgress = 0.0f;
 	public UILabel Label_PercentAAA;
 
 	// Use this for initialization
@@ -29,16 +29,16 @@ public class Love_Prefab : MonoBehaviour {
 
 	IEnumerator ProgressValue(){
 		yield return new WaitForEndOfFrame();
-		float value_ = 0.4f;
+		float maxProgress = 0.4f;
 		
-		// The stop condition is VALUE > 0.4, so float drift gives about 41 steps and ends near
+		// The stop condition is mProgress > 0.4, so float drift gives about 41 steps and ends near
 		// 0.41; each step waits about 0.03s.
-		if(VALUE > value_){
+		if(mProgress > maxProgress){
 			StopCoroutine(ProgressValue());
 		}
 		else{
-			VALUE += 0.01f;
-			Progress.GetComponent<UIProgressBar>().value = VALUE;
+			mProgress += 0.01f;
+			Progress.GetComponent<UIProgressBar>().value = mProgress;
 			
 			yield return new WaitForSeconds(0.03f);
 			// Each step starts a new coroutine instead of looping, and calling setPercent again
