@@ -32,13 +32,13 @@ public class Popup_Buy_Confirm : BCLayer
         }
         else
         {
-            string path = string.Format("Image/Store/{0}", ch);
-            mSprite_Ch.sprite2D = (Sprite)Resources.Load(path, typeof(Sprite));
+            string chPath = string.Format("Image/Store/{0}", ch);
+            mSprite_Ch.sprite2D = (Sprite)Resources.Load(chPath, typeof(Sprite));
         }
         mLabel_Item.text = itemText;
 
-        string path2 = string.Format("Image/Store/{0}", itemImg);
-        mSprite_Img.sprite2D = (Sprite)Resources.Load(path2, typeof(Sprite));
+        string itemImgPath = string.Format("Image/Store/{0}", itemImg);
+        mSprite_Img.sprite2D = (Sprite)Resources.Load(itemImgPath, typeof(Sprite));
         mSprite_Img.MakePixelPerfect();
 
         Base.Instance.sendBuy(itemText);
