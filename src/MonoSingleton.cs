@@ -20,8 +20,8 @@ public class MonoSingleton<T> : MonoBehaviour where T : MonoBehaviour
 
                 if (_instance == null)
                 {
-                    GameObject obj = new GameObject(typeof(T).Name);
-                    _instance = obj.AddComponent<T>();
+                    GameObject holder = new GameObject(typeof(T).Name);
+                    _instance = holder.AddComponent<T>();
                 }
             }
 
