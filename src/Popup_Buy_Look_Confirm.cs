@@ -7,7 +7,7 @@ public class Popup_Buy_Look_Confirm : BCLayer
 
     }
 
-    bool IsTwitterAuntifivated = false;
+    bool IsTwitterAuthenticated = false;
     void OnEnable() 
     {
         SA_Singleton<SPTwitter>.Instance.OnTwitterInitedAction += OnTwitterInit;
@@ -139,7 +139,7 @@ public class Popup_Buy_Look_Confirm : BCLayer
     void TwitterSendImage(string message, Sprite Image)
     {
 
-        if (!IsTwitterAuntifivated)
+        if (!IsTwitterAuthenticated)
         {
             SA_Singleton<SPTwitter>.Instance.AuthenticateUser();
             Debug.Log("AA");
@@ -166,7 +166,7 @@ public class Popup_Buy_Look_Confirm : BCLayer
 		Debug.Log("OnTwitterAuth : " + res.IsSucceeded);
 		if (res.IsSucceeded) 
 		{
-            IsTwitterAuntifivated = true;
+            IsTwitterAuthenticated = true;
 
             Sprite sp = mCapture.takeScreenShot(720, 500, 0, 263);
             string twitterSns_Message = Strings.SNS_TWITTER_MENT + System.DateTime.Now.ToString("HH-mm-ss");

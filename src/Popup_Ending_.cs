@@ -9,7 +9,7 @@ using Spine.Unity;
 /// </summary>
 public class Popup_Ending_ : BCLayer
 {
-    private bool IsTwitterAuntifivated = false;
+    private bool IsTwitterAuthenticated = false;
 
     public GameObject Popup_BgSprite;
     public GameObject Info_;
@@ -163,7 +163,7 @@ public class Popup_Ending_ : BCLayer
     private void TwitterSendImage(string message, Sprite Image) {
         // On the first tap this only authenticates; the post is sent from OnTwitterAuth once auth
         // succeeds.
-        if (!IsTwitterAuntifivated)
+        if (!IsTwitterAuthenticated)
         {
             SA_Singleton<SPTwitter>.Instance.AuthenticateUser();
             Debug.Log("Ending Twitter 1");
@@ -188,7 +188,7 @@ public class Popup_Ending_ : BCLayer
         Debug.Log("OnTwitterAuth : " + res.IsSucceeded);
         if (res.IsSucceeded)
         {
-            IsTwitterAuntifivated = true;
+            IsTwitterAuthenticated = true;
             Sprite sprite = mCapture.takeScreenShot(720, 500, 0, 263);
             TwitterSendImage(mShareTwitterName + " " + "의 엔딩을 획득하였습니다." + "#투명인간김창식 #투명인간 #김창식 #0back #미연시  " + System.DateTime.Now.ToString("HH-mm-ss") + "\n" + "https://link.example/game" , sprite);
             Debug.Log("Ending Twitter 3");
