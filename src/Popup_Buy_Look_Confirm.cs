@@ -58,7 +58,7 @@ public class Popup_Buy_Look_Confirm : BCLayer
         string info = string.Format("[778AABFF]{0} 구매완료[-]\n[578CCFFF]{1}![-]", mLookName, mLookInfo);
         Label_Info.text = info;
 
-        ((UILabel)mBtn_Twitter.transform.FindChild("Gem").FindChild("Label").GetComponent<UILabel>()).text = "" + 3; //트위터 보상 보석 설정
+        ((UILabel)mBtn_Twitter.transform.FindChild("Gem").FindChild("Label").GetComponent<UILabel>()).text = "" + Integers.SHARE_GEM; //트위터 보상 보석 설정
 
         backKeyEnable = false;
 
@@ -195,9 +195,9 @@ public class Popup_Buy_Look_Confirm : BCLayer
         ((UILabel)mBtn_Twitter.transform.FindChild("Label").GetComponent<UILabel>()).text = "트위터\n공유완료";
         Object_tip.SetActive(false);
 
-        UserInfoManager.instance().setAddGem(3);
+        UserInfoManager.instance().setAddGem(Integers.SHARE_GEM);
         Base.refresh();
 
-        Base.Instance.showToast(string.Format("{0} {1}", 3, Strings.GEM_GET_MENT));
+        Base.Instance.showToast(string.Format("{0} {1}", Integers.SHARE_GEM, Strings.GEM_GET_MENT));
     }
 }

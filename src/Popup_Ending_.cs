@@ -154,7 +154,7 @@ public class Popup_Ending_ : BCLayer
             Obj_Tip.SetActive(false);
         }
         else {
-            mBtn_Twitter.transform.FindChild("Gem").FindChild("Label").GetComponent<UILabel>().text = string.Format("{0}", 3);
+            mBtn_Twitter.transform.FindChild("Gem").FindChild("Label").GetComponent<UILabel>().text = string.Format("{0}", Integers.SHARE_GEM);
         }
     }
 
@@ -212,9 +212,9 @@ public class Popup_Ending_ : BCLayer
 
             // The shared flag is saved before the gems are added, in the same branch.
             UserInfoManager.instance().setSaveEndingShare(mEp, mCh_Index, true);
-            UserInfoManager.instance().setAddGem(3); // 보석
+            UserInfoManager.instance().setAddGem(Integers.SHARE_GEM); // 보석
             Base.refresh();
-            Base.Instance.showToast(string.Format("{0} {1}", 3, "보석을 획득하였습니다!"));
+            Base.Instance.showToast(string.Format("{0} {1}", Integers.SHARE_GEM, "보석을 획득하였습니다!"));
         }
         else {
             Base.Instance.showToast("트위터 공유가 완료되었습니다!");
