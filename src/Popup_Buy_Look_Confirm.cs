@@ -58,7 +58,7 @@ public class Popup_Buy_Look_Confirm : BCLayer
         string info = string.Format("[778AABFF]{0} 구매완료[-]\n[578CCFFF]{1}![-]", mLookName, mLookInfo);
         Label_Info.text = info;
 
-        ((UILabel)mBtn_Twitter.transform.FindChild("Gem").FindChild("Label").GetComponent<UILabel>()).text = "" + Integers.SHARE_GEM; //트위터 보상 보석 설정
+        mBtn_Twitter.transform.FindChild("Gem").FindChild("Label").GetComponent<UILabel>().text = "" + Integers.SHARE_GEM; //트위터 보상 보석 설정
 
         backKeyEnable = false;
 
@@ -123,7 +123,7 @@ public class Popup_Buy_Look_Confirm : BCLayer
     {
         if (button.name.Equals("Twitter"))
         {
-            if (((UILabel)button.transform.FindChild("Label").GetComponent<UILabel>()).text.Contains("공유완료"))
+            if (button.transform.FindChild("Label").GetComponent<UILabel>().text.Contains("공유완료"))
             {
                 return;
             }
@@ -192,7 +192,7 @@ public class Popup_Buy_Look_Confirm : BCLayer
     {
         Base.Instance.SoundPlayBgmSE("SE", "se_gem_add");
         mBtn_Twitter.transform.FindChild("Gem").gameObject.SetActive(false);
-        ((UILabel)mBtn_Twitter.transform.FindChild("Label").GetComponent<UILabel>()).text = "트위터\n공유완료";
+        mBtn_Twitter.transform.FindChild("Label").GetComponent<UILabel>().text = "트위터\n공유완료";
         Object_tip.SetActive(false);
 
         UserInfoManager.instance().setAddGem(Integers.SHARE_GEM);
