@@ -55,8 +55,7 @@ public class Popup_Buy_Look_Confirm : BCLayer
         mSpine_Buy_Look.state.SetAnimation(0, "face1", true);
 
         //text 설정
-        string info = string.Format("[778AABFF]{0} 구매완료[-]\n[578CCFFF]{1}![-]", mLookName, mLookInfo);
-        Label_Info.text = info;
+        Label_Info.text = string.Format("[778AABFF]{0} 구매완료[-]\n[578CCFFF]{1}![-]", mLookName, mLookInfo);
 
         mBtn_Twitter.transform.FindChild("Gem").FindChild("Label").GetComponent<UILabel>().text = "" + Integers.SHARE_GEM; //트위터 보상 보석 설정
 
