@@ -145,12 +145,12 @@ public class Popup_Buy_Look_Confirm : BCLayer
         }
         else
         {
-            Texture2D t = Image.texture;
-            Debug.Log("tex : " + t + "text.name : " + t.name);
+            Texture2D tex = Image.texture;
+            Debug.Log("tex : " + tex + "text.name : " + tex.name);
 
-            t.Apply();
-            SA_Singleton<SPTwitter>.Instance.Post(message, t);
-            UnityEngine.Object.Destroy(t);
+            tex.Apply();
+            SA_Singleton<SPTwitter>.Instance.Post(message, tex);
+            UnityEngine.Object.Destroy(tex);
             Debug.Log("BB");
         }
 
