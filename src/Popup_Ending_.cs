@@ -68,13 +68,13 @@ public class Popup_Ending_ : BCLayer
         mSpine_Buy_Look.Initialize(true);
         // state exists only after Initialize, so the animation must be set after it.
         mSpine_Buy_Look.state.SetAnimation(0, "face1", true);
-        string eSrituationStr = "[778AABFF]"+ nameStr[mCh_Index] +" 엔딩을\n획득하였습니다.[-]";
+        string endingInfoStr = "[778AABFF]"+ nameStr[mCh_Index] +" 엔딩을\n획득하였습니다.[-]";
 
         // Kept for the post text, which is built again in the auth callback after this method has
         // returned.
         mShareTwitterName = nameStr[mCh_Index];
 
-        Label_Info.text = eSrituationStr;
+        Label_Info.text = endingInfoStr;
         backKeyEnable = false;
         Debug.Log("엔딩인덱스 mCh_Index : " + mCh_Index + " name : " + nameStr[mCh_Index] + " spine_name : " + spineStr[mCh_Index]);
 
