@@ -95,7 +95,7 @@ public class Popup_DownLoad : BCLayer
                 Debug.Log("urls : " + urls[i]);
             }
 
-            StartCoroutine(Singleton<AssetBundleManager>.Instance.assetBundleRequestArray(urls, 1));
+            StartCoroutine(Singleton<AssetBundleManager>.Instance.assetBundleRequestArray(urls, Integers.ASSETBUNDLE_VERSION));
         }
         else if (UserInfoManager.instance().getSaveDownload(ep) && UserInfoManager.instance().getSaveOpenEpisode(ep))
         {
@@ -111,7 +111,7 @@ public class Popup_DownLoad : BCLayer
                 Debug.Log("urls : " + urls[i]);
             }
 
-            StartCoroutine(Singleton<AssetBundleManager>.Instance.assetBundleRequestArray(urls, 1));
+            StartCoroutine(Singleton<AssetBundleManager>.Instance.assetBundleRequestArray(urls, Integers.ASSETBUNDLE_VERSION));
         }
     }
 
