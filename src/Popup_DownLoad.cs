@@ -115,10 +115,10 @@ public class Popup_DownLoad : BCLayer
         }
     }
 
-    void onDownLoadProgress(float f, int index, int totalSize)
+    void onDownLoadProgress(float progress, int index, int totalSize)
     {
         SA_Singleton<PelraRaPlugin>.Instance.hideBanner();
-        mProgress.value = f;
+        mProgress.value = progress;
         mLabel_Percent.text = string.Format("{0}%", Mathf.RoundToInt(mProgress.GetComponent<UIProgressBar>().value * 100));
         mLabel_Cnt.text = string.Format("{0} / {1}", index, totalSize);
     }
