@@ -43,7 +43,7 @@ public class AlbumScene : BCScene
 	{
 		mListBtnEP = new List<GameObject> ();
 		// Always two episode entries; their names EP_0 and EP_1 are parsed back in onClickEpsode.
-		for (int i = 0; i < 2; i++) {
+		for (int i = 0; i < Integers.EPISODE_CNT; i++) {
 			GameObject mListOne = UnityEngine.Object.Instantiate (mPrefab_EP);
 			mListOne.transform.parent = mListEPGrid.transform;
 			mListOne.transform.localScale = new Vector3 (1, 1, 1);
