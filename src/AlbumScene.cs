@@ -48,8 +48,8 @@ public class AlbumScene : BCScene
 			mListOne.transform.parent = mListEPGrid.transform;
 			mListOne.transform.localScale = new Vector3 (1, 1, 1);
 			mListOne.name = string.Format ("EP_{0}", i);
-			string epNumer = string.Format ("EPISODE {0}", i+1);
-			mListOne.transform.FindChild ("bg").FindChild ("Label").GetComponent<UILabel> ().text = epNumer;
+			string epNumber = string.Format ("EPISODE {0}", i+1);
+			mListOne.transform.FindChild ("bg").FindChild ("Label").GetComponent<UILabel> ().text = epNumber;
 			
 			if(UserInfoManager.instance().getSaveOpenEpisode(i)){
 				mListOne.transform.FindChild("bg").GetComponent<UIButton>().onClick.Add(eventDelegateTemplate(mListOne.transform.FindChild("bg").gameObject,"onClickEpsode"));
