@@ -212,7 +212,7 @@ public class jCouponQuizManager : Singleton<jCouponQuizManager>
             Debug.Log("쿠본 지급 보상");
             Base.Instance.SoundPlayBgmSE("SE", "se_gem_add");
             UserInfoManager.instance().setSaveCoupon(true);
-            UserInfoManager.instance().setAddGem(50);
+            UserInfoManager.instance().setAddGem(Integers.COUPON_GOLD);
 
             UserInfoManager.instance().setSaveGlass(0, true);
             Base.refresh();
