@@ -59,26 +59,26 @@ public class Popup_Love_Plus : BCLayer {
 		string[] m_chList = new string[]{"윤보빈", "박다흰", "강하솔"};
 
 		int m_charming = UserInfoManager.instance().getSaveCharming();
-		int bouns = 0;
+		int bonus = 0;
 		// Owning item 2 adds 10, item 3 adds 20, both add 30; for example, 60 with both shows 90%.
 		if(UserInfoManager.instance().getSaveBuyCloser(2))
 		{
 			mMyCharming = 0.1f;
-			bouns = 10;
+			bonus = 10;
 		}
 		if(UserInfoManager.instance().getSaveBuyCloser(3))
 		{
 			mMyCharming = 0.2f;
-			bouns = 20;
+			bonus = 20;
 		}
 		if(UserInfoManager.instance().getSaveBuyCloser(2) == true
 			&& UserInfoManager.instance().getSaveBuyCloser(3)== true)
 		{
 			mMyCharming = 0.3f;
-			bouns = 30;
+			bonus = 30;
 		}
 
-		int result  = UserInfoManager.instance().getSaveLovePoint(ep, ch_index) + bouns;
+		int result  = UserInfoManager.instance().getSaveLovePoint(ep, ch_index) + bonus;
 		mLabel_Love_Plus.text = string.Format("{0}의 [FFFACEFF]호감도 {1}%[-] 상승", m_chList[ch_index], plusLove);
 
 		// Only the label is capped at 100; the bar value can still pass 1 when the bonus is added.
@@ -117,18 +117,18 @@ public class Popup_Love_Plus : BCLayer {
 	public IEnumerator ProgressValue(int ep, int ch_index, int crrLove, int plusLove)
 	{
 		yield return new WaitForSeconds (0.01f);
-		float totlaLove = 0f;
+		float totalLove = 0f;
 
-		totlaLove = mCrrLove / 100f;
+		totalLove = mCrrLove / 100f;
 
 
-		if(mCrrLove_ >= totlaLove)
+		if(mCrrLove_ >= totalLove)
 		{
-			if(totlaLove >= 1)
+			if(totalLove >= 1)
 			{
 				mProgress.GetComponent<UIProgressBar>().value = 1f;
 			}else
-				mProgress.GetComponent<UIProgressBar>().value = (totlaLove + mMyCharming);
+				mProgress.GetComponent<UIProgressBar>().value = (totalLove + mMyCharming);
 
 			yield return new WaitForSeconds (4f);
 			onFinish();
