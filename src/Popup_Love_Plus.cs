@@ -17,7 +17,7 @@ public class Popup_Love_Plus : BCLayer {
 
 	private int mPlusLove = -1;
 	private int mCrrLove = -1;
-	private int mEpsode = -1;
+	private int mEpisode = -1;
 	private int mChIndex = -1;
 
 	private float mPlusLove_ = 0;
@@ -51,7 +51,7 @@ public class Popup_Love_Plus : BCLayer {
 		Base.Instance.SoundPlayBgmSE ("BGM","7_EpisodeClear");
 		mProgress.GetComponent<UIProgressBar>().value = 0f; 
 		mChIndex = ch_index;
-		mEpsode	 = ep;
+		mEpisode	 = ep;
 		mCrrLove = UserInfoManager.instance().getSaveLovePoint(ep, ch_index);
 		mPlusLove = plusLove;
 		mPlusLove_ = plusLove * 0.01f;
@@ -86,7 +86,7 @@ public class Popup_Love_Plus : BCLayer {
 			result = 100;
 		mLabel_Love_Crr.text = string.Format("호감도 {0}%", result);
 		backKeyEnable = false;
-		Debug.Log("epsode : " + mEpsode + "  mCrrLove : " + mCrrLove + "  mPlusLove : " + mPlusLove);
+		Debug.Log("epsode : " + mEpisode + "  mCrrLove : " + mCrrLove + "  mPlusLove : " + mPlusLove);
 	}
 
 	public override void EndLayer () {
@@ -100,7 +100,7 @@ public class Popup_Love_Plus : BCLayer {
 	}
 	public void AAAA()
 	{
-		StartCoroutine(ProgressValue(mEpsode, mChIndex,mCrrLove,mPlusLove));
+		StartCoroutine(ProgressValue(mEpisode, mChIndex,mCrrLove,mPlusLove));
 	}
 
 
