@@ -84,20 +84,20 @@ public class Popup_Event : BCLayer {
 
         // Button names must be "Event_" plus a number; anything after the six-character prefix
         // that is not a number throws.
-        int nNumber = int.Parse(button.name.Substring(6));
+        int eventIndex = int.Parse(button.name.Substring(6));
 
-        if (button.name.Equals("Event_" + nNumber))
+        if (button.name.Equals("Event_" + eventIndex))
         {
-            if (UserInfoManager.instance().getSaveEvent(nNumber))
+            if (UserInfoManager.instance().getSaveEvent(eventIndex))
             {
                 isActionEventBtn = false;
             }
             else {
                 isActionEventBtn = false;
-                mEventIndex = nNumber;
+                mEventIndex = eventIndex;
             }
 
-            Debug.Log(nNumber + " : " + UserInfoManager.instance().getSaveEvent(nNumber));
+            Debug.Log(eventIndex + " : " + UserInfoManager.instance().getSaveEvent(eventIndex));
         }
     }
 
