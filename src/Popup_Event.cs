@@ -1,7 +1,7 @@
 using UnityEngine;
 
 /// <summary>
-/// Event popup: draws five event buttons as done or open from getEventCheck.
+/// Event popup: draws five event buttons as done or open from mEventCheck.
 /// </summary>
 public class Popup_Event : BCLayer {
 
@@ -23,7 +23,7 @@ public class Popup_Event : BCLayer {
     /// <summary>
     /// Never set to true in this class, so EventUI always shows every plain button.
     /// </summary>
-    bool[] getEventCheck = new bool[5];
+    bool[] mEventCheck = new bool[5];
 
 
     void OnEnable()
@@ -106,7 +106,7 @@ public class Popup_Event : BCLayer {
         // Both button arrays need at least five entries or this loop throws.
         for (int i = 0; i < 5; i++)
         {
-            if (getEventCheck[i])
+            if (mEventCheck[i])
             {
                 mButton_Event[i].SetActive(false);
                 mButton_Event_On[i].SetActive(true);
