@@ -110,7 +110,7 @@ public class AlbumEndingScene : Base
 		Button_Illust [3].transform.FindChild ("Btn_Illust_3").FindChild ("Img").GetComponent<UI2DSprite> ().sprite2D = spr;
 	}
 	
-	int toggleintex(string btnName){
+	int toggleIndex(string btnName){
 		if(btnName.Equals("Toggle_Bobin"))
 			return 0;
 		
@@ -127,7 +127,7 @@ public class AlbumEndingScene : Base
 	public void onClickTopToggle(GameObject button){
 		
 		Debug.Log(button.name);
-		int check = toggleintex(button.name);
+		int check = toggleIndex(button.name);
 		// Tapping the tab that is already active does nothing.
 		if(mCh_Index == check){
 			return;
