@@ -62,8 +62,7 @@ public class AlbumEndingScene : Base
 		// has no such guard, so its handler goes through EventDelegate.Add, which skips a copy.
 		Button_Illust = new GameObject[4];
 		for (int i = 0; i < 4; i++) {
-			GameObject obj_ = obj.transform.FindChild ("Illust_" + i).gameObject;
-			Button_Illust [i] = obj_;
+			Button_Illust [i] = obj.transform.FindChild ("Illust_" + i).gameObject;
 			Button_Illust [i].transform.FindChild ("Btn_Illust_" + i).GetComponent<UIButton> ().onClick.Add (eventDelegateTemplate (Button_Illust [i].transform.FindChild ("Btn_Illust_" + i).gameObject, "onClickIllust"));
 			if (i == 3) {
 				GameObject ending = Button_Illust [i].transform.FindChild ("Btn_Illust_3").FindChild ("Btn_Ending").gameObject;
