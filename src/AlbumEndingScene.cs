@@ -80,16 +80,16 @@ public class AlbumEndingScene : Base
 				
 				// The unlock key uses the prefix illust_ep while the image uses photo; both are
 				// indexed ep, character, slot.
-				string illust_Index_ = string.Format ("illust_ep_{0}_{1}_{2}", mEp_Index, mCh_Index, j);
-				if (UserInfoManager.instance ().getSaveIllust (illust_Index_)) {
+				string illust_Index = string.Format ("illust_ep_{0}_{1}_{2}", mEp_Index, mCh_Index, j);
+				if (UserInfoManager.instance ().getSaveIllust (illust_Index)) {
 					Button_Illust [j].transform.FindChild ("Lock").gameObject.SetActive (false);
 				} else {
 					Button_Illust [j].transform.FindChild ("Lock").gameObject.SetActive (true);
 				}
 				
-				string illust_Index = string.Format ("photo_{0}_{1}_{2}", mEp_Index, mCh_Index, j);
+				string photo_Name = string.Format ("photo_{0}_{1}_{2}", mEp_Index, mCh_Index, j);
 				
-				Sprite sprite = Singleton<AssetBundleManager>.Instance.getObject(illust_Index, typeof(Sprite)) as Sprite;
+				Sprite sprite = Singleton<AssetBundleManager>.Instance.getObject(photo_Name, typeof(Sprite)) as Sprite;
 				Button_Illust [j].transform.FindChild ("Btn_Illust_" + j).FindChild ("Img").GetComponent<UI2DSprite> ().sprite2D = sprite;
 			}
 		}
