@@ -62,8 +62,7 @@ public class AlbumEndingScene : Base
 		// has no such guard, so its handler goes through EventDelegate.Add, which skips a copy.
 		Button_Illust = new GameObject[4];
 		for (int i = 0; i < 4; i++) {
-			GameObject obj_ = obj.transform.FindChild ("Illust_" + i).gameObject;
-			Button_Illust [i] = obj_;
+			Button_Illust [i] = obj.transform.FindChild ("Illust_" + i).gameObject;
 			Button_Illust [i].transform.FindChild ("Btn_Illust_" + i).GetComponent<UIButton> ().onClick.Add (eventDelegateTemplate (Button_Illust [i].transform.FindChild ("Btn_Illust_" + i).gameObject, "onClickIllust"));
 			if (i == 3) {
 				GameObject ending = Button_Illust [i].transform.FindChild ("Btn_Illust_3").FindChild ("Btn_Ending").gameObject;
@@ -81,16 +80,16 @@ public class AlbumEndingScene : Base
 				
 				// The unlock key uses the prefix illust_ep while the image uses photo; both are
 				// indexed ep, character, slot.
-				string illust_Index_ = string.Format ("illust_ep_{0}_{1}_{2}", mEp_Index, mCh_Index, j);
-				if (UserInfoManager.instance ().getSaveIllust (illust_Index_)) {
+				string illust_Index = string.Format ("illust_ep_{0}_{1}_{2}", mEp_Index, mCh_Index, j);
+				if (UserInfoManager.instance ().getSaveIllust (illust_Index)) {
 					Button_Illust [j].transform.FindChild ("Lock").gameObject.SetActive (false);
 				} else {
 					Button_Illust [j].transform.FindChild ("Lock").gameObject.SetActive (true);
 				}
 				
-				string illust_Index = string.Format ("photo_{0}_{1}_{2}", mEp_Index, mCh_Index, j);
+				string photo_Name = string.Format ("photo_{0}_{1}_{2}", mEp_Index, mCh_Index, j);
 				
-				Sprite sprite = Singleton<AssetBundleManager>.Instance.getObject(illust_Index, typeof(Sprite)) as Sprite;
+				Sprite sprite = Singleton<AssetBundleManager>.Instance.getObject(photo_Name, typeof(Sprite)) as Sprite;
 				Button_Illust [j].transform.FindChild ("Btn_Illust_" + j).FindChild ("Img").GetComponent<UI2DSprite> ().sprite2D = sprite;
 			}
 		}
@@ -110,7 +109,7 @@ public class AlbumEndingScene : Base
 		Button_Illust [3].transform.FindChild ("Btn_Illust_3").FindChild ("Img").GetComponent<UI2DSprite> ().sprite2D = spr;
 	}
 	
-	int toggleintex(string btnName){
+	int toggleIndex(string btnName){
 		if(btnName.Equals("Toggle_Bobin"))
 			return 0;
 		
@@ -127,7 +126,7 @@ public class AlbumEndingScene : Base
 	public void onClickTopToggle(GameObject button){
 		
 		Debug.Log(button.name);
-		int check = toggleintex(button.name);
+		int check = toggleIndex(button.name);
 		// Tapping the tab that is already active does nothing.
 		if(mCh_Index == check){
 			return;

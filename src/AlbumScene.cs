@@ -43,13 +43,13 @@ public class AlbumScene : BCScene
 	{
 		mListBtnEP = new List<GameObject> ();
 		// Always two episode entries; their names EP_0 and EP_1 are parsed back in onClickEpsode.
-		for (int i = 0; i < 2; i++) {
+		for (int i = 0; i < Integers.EPISODE_CNT; i++) {
 			GameObject mListOne = UnityEngine.Object.Instantiate (mPrefab_EP);
 			mListOne.transform.parent = mListEPGrid.transform;
 			mListOne.transform.localScale = new Vector3 (1, 1, 1);
 			mListOne.name = string.Format ("EP_{0}", i);
-			string epNumer = string.Format ("EPISODE {0}", i+1);
-			mListOne.transform.FindChild ("bg").FindChild ("Label").GetComponent<UILabel> ().text = epNumer;
+			string epNumber = string.Format ("EPISODE {0}", i+1);
+			mListOne.transform.FindChild ("bg").FindChild ("Label").GetComponent<UILabel> ().text = epNumber;
 			
 			if(UserInfoManager.instance().getSaveOpenEpisode(i)){
 				mListOne.transform.FindChild("bg").GetComponent<UIButton>().onClick.Add(eventDelegateTemplate(mListOne.transform.FindChild("bg").gameObject,"onClickEpsode"));

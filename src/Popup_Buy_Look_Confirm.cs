@@ -7,7 +7,7 @@ public class Popup_Buy_Look_Confirm : BCLayer
 
     }
 
-    bool IsTwitterAuntifivated = false;
+    bool IsTwitterAuthenticated = false;
     void OnEnable() 
     {
         SA_Singleton<SPTwitter>.Instance.OnTwitterInitedAction += OnTwitterInit;
@@ -55,10 +55,9 @@ public class Popup_Buy_Look_Confirm : BCLayer
         mSpine_Buy_Look.state.SetAnimation(0, "face1", true);
 
         //text 설정
-        string info = string.Format("[778AABFF]{0} 구매완료[-]\n[578CCFFF]{1}![-]", mLookName, mLookInfo);
-        Label_Info.text = info;
+        Label_Info.text = string.Format("[778AABFF]{0} 구매완료[-]\n[578CCFFF]{1}![-]", mLookName, mLookInfo);
 
-        ((UILabel)mBtn_Twitter.transform.FindChild("Gem").FindChild("Label").GetComponent<UILabel>()).text = "" + 3; //트위터 보상 보석 설정
+        mBtn_Twitter.transform.FindChild("Gem").FindChild("Label").GetComponent<UILabel>().text = "" + Integers.SHARE_GEM; //트위터 보상 보석 설정
 
         backKeyEnable = false;
 
@@ -123,7 +122,7 @@ public class Popup_Buy_Look_Confirm : BCLayer
     {
         if (button.name.Equals("Twitter"))
         {
-            if (((UILabel)button.transform.FindChild("Label").GetComponent<UILabel>()).text.Contains("공유완료"))
+            if (button.transform.FindChild("Label").GetComponent<UILabel>().text.Contains("공유완료"))
             {
                 return;
             }
@@ -139,19 +138,19 @@ public class Popup_Buy_Look_Confirm : BCLayer
     void TwitterSendImage(string message, Sprite Image)
     {
 
-        if (!IsTwitterAuntifivated)
+        if (!IsTwitterAuthenticated)
         {
             SA_Singleton<SPTwitter>.Instance.AuthenticateUser();
             Debug.Log("AA");
         }
         else
         {
-            Texture2D t = Image.texture;
-            Debug.Log("tex : " + t + "text.name : " + t.name);
+            Texture2D tex = Image.texture;
+            Debug.Log("tex : " + tex + "text.name : " + tex.name);
 
-            t.Apply();
-            SA_Singleton<SPTwitter>.Instance.Post(message, t);
-            UnityEngine.Object.Destroy(t);
+            tex.Apply();
+            SA_Singleton<SPTwitter>.Instance.Post(message, tex);
+            UnityEngine.Object.Destroy(tex);
             Debug.Log("BB");
         }
 
@@ -166,7 +165,7 @@ public class Popup_Buy_Look_Confirm : BCLayer
 		Debug.Log("OnTwitterAuth : " + res.IsSucceeded);
 		if (res.IsSucceeded) 
 		{
-            IsTwitterAuntifivated = true;
+            IsTwitterAuthenticated = true;
 
             Sprite sp = mCapture.takeScreenShot(720, 500, 0, 263);
             string twitterSns_Message = Strings.SNS_TWITTER_MENT + System.DateTime.Now.ToString("HH-mm-ss");
@@ -192,12 +191,12 @@ public class Popup_Buy_Look_Confirm : BCLayer
     {
         Base.Instance.SoundPlayBgmSE("SE", "se_gem_add");
         mBtn_Twitter.transform.FindChild("Gem").gameObject.SetActive(false);
-        ((UILabel)mBtn_Twitter.transform.FindChild("Label").GetComponent<UILabel>()).text = "트위터\n공유완료";
+        mBtn_Twitter.transform.FindChild("Label").GetComponent<UILabel>().text = "트위터\n공유완료";
         Object_tip.SetActive(false);
 
-        UserInfoManager.instance().setAddGem(3);
+        UserInfoManager.instance().setAddGem(Integers.SHARE_GEM);
         Base.refresh();
 
-        Base.Instance.showToast(string.Format("{0} {1}", 3, Strings.GEM_GET_MENT));
+        Base.Instance.showToast(string.Format("{0} {1}", Integers.SHARE_GEM, Strings.GEM_GET_MENT));
     }
 }

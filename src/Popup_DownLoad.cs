@@ -95,7 +95,7 @@ public class Popup_DownLoad : BCLayer
                 Debug.Log("urls : " + urls[i]);
             }
 
-            StartCoroutine(Singleton<AssetBundleManager>.Instance.assetBundleRequestArray(urls, 1));
+            StartCoroutine(Singleton<AssetBundleManager>.Instance.assetBundleRequestArray(urls, Integers.ASSETBUNDLE_VERSION));
         }
         else if (UserInfoManager.instance().getSaveDownload(ep) && UserInfoManager.instance().getSaveOpenEpisode(ep))
         {
@@ -111,14 +111,14 @@ public class Popup_DownLoad : BCLayer
                 Debug.Log("urls : " + urls[i]);
             }
 
-            StartCoroutine(Singleton<AssetBundleManager>.Instance.assetBundleRequestArray(urls, 1));
+            StartCoroutine(Singleton<AssetBundleManager>.Instance.assetBundleRequestArray(urls, Integers.ASSETBUNDLE_VERSION));
         }
     }
 
-    void onDownLoadProgress(float f, int index, int totalSize)
+    void onDownLoadProgress(float progress, int index, int totalSize)
     {
         SA_Singleton<PelraRaPlugin>.Instance.hideBanner();
-        mProgress.value = f;
+        mProgress.value = progress;
         mLabel_Percent.text = string.Format("{0}%", Mathf.RoundToInt(mProgress.GetComponent<UIProgressBar>().value * 100));
         mLabel_Cnt.text = string.Format("{0} / {1}", index, totalSize);
     }

@@ -9,7 +9,7 @@ using Spine.Unity;
 /// </summary>
 public class Popup_Ending_ : BCLayer
 {
-    private bool IsTwitterAuntifivated = false;
+    private bool IsTwitterAuthenticated = false;
 
     public GameObject Popup_BgSprite;
     public GameObject Info_;
@@ -68,13 +68,13 @@ public class Popup_Ending_ : BCLayer
         mSpine_Buy_Look.Initialize(true);
         // state exists only after Initialize, so the animation must be set after it.
         mSpine_Buy_Look.state.SetAnimation(0, "face1", true);
-        string eSrituationStr = "[778AABFF]"+ nameStr[mCh_Index] +" 엔딩을\n획득하였습니다.[-]";
+        string endingInfoStr = "[778AABFF]"+ nameStr[mCh_Index] +" 엔딩을\n획득하였습니다.[-]";
 
         // Kept for the post text, which is built again in the auth callback after this method has
         // returned.
         mShareTwitterName = nameStr[mCh_Index];
 
-        Label_Info.text = eSrituationStr;
+        Label_Info.text = endingInfoStr;
         backKeyEnable = false;
         Debug.Log("엔딩인덱스 mCh_Index : " + mCh_Index + " name : " + nameStr[mCh_Index] + " spine_name : " + spineStr[mCh_Index]);
 
@@ -154,7 +154,7 @@ public class Popup_Ending_ : BCLayer
             Obj_Tip.SetActive(false);
         }
         else {
-            mBtn_Twitter.transform.FindChild("Gem").FindChild("Label").GetComponent<UILabel>().text = string.Format("{0}", 3);
+            mBtn_Twitter.transform.FindChild("Gem").FindChild("Label").GetComponent<UILabel>().text = string.Format("{0}", Integers.SHARE_GEM);
         }
     }
 
@@ -163,7 +163,7 @@ public class Popup_Ending_ : BCLayer
     private void TwitterSendImage(string message, Sprite Image) {
         // On the first tap this only authenticates; the post is sent from OnTwitterAuth once auth
         // succeeds.
-        if (!IsTwitterAuntifivated)
+        if (!IsTwitterAuthenticated)
         {
             SA_Singleton<SPTwitter>.Instance.AuthenticateUser();
             Debug.Log("Ending Twitter 1");
@@ -188,7 +188,7 @@ public class Popup_Ending_ : BCLayer
         Debug.Log("OnTwitterAuth : " + res.IsSucceeded);
         if (res.IsSucceeded)
         {
-            IsTwitterAuntifivated = true;
+            IsTwitterAuthenticated = true;
             Sprite sprite = mCapture.takeScreenShot(720, 500, 0, 263);
             TwitterSendImage(mShareTwitterName + " " + "의 엔딩을 획득하였습니다." + "#투명인간김창식 #투명인간 #김창식 #0back #미연시  " + System.DateTime.Now.ToString("HH-mm-ss") + "\n" + "https://link.example/game" , sprite);
             Debug.Log("Ending Twitter 3");
@@ -212,9 +212,9 @@ public class Popup_Ending_ : BCLayer
 
             // The shared flag is saved before the gems are added, in the same branch.
             UserInfoManager.instance().setSaveEndingShare(mEp, mCh_Index, true);
-            UserInfoManager.instance().setAddGem(3); // 보석
+            UserInfoManager.instance().setAddGem(Integers.SHARE_GEM); // 보석
             Base.refresh();
-            Base.Instance.showToast(string.Format("{0} {1}", 3, "보석을 획득하였습니다!"));
+            Base.Instance.showToast(string.Format("{0} {1}", Integers.SHARE_GEM, "보석을 획득하였습니다!"));
         }
         else {
             Base.Instance.showToast("트위터 공유가 완료되었습니다!");

@@ -6,7 +6,7 @@ using UnityEngine;
 /// </summary>
 public class Popup_Gem : BCLayer {
 
-    private bool IsTwitterAuntifivated = false;
+    private bool IsTwitterAuthenticated = false;
 
     public UI2DSprite Popup_BgSprite;
     public UI2DSprite Popup_In_Bg;
@@ -35,9 +35,9 @@ public class Popup_Gem : BCLayer {
     private bool isSendTwitter = false;
     private bool isSendFaceBook = false;
     private bool isSendKakaoStory = false;
-    private bool isSencdFacebookLike = false;
+    private bool isSendFacebookLike = false;
 
-    private bool isSendTwitterFlower = false;
+    private bool isSendTwitterFollower = false;
     private bool isSendYellowID = false;
 
     public int mIndex = -1;
@@ -61,7 +61,7 @@ public class Popup_Gem : BCLayer {
             }
             else {
                 mButton_Event[i].SetActive(true);
-                mButton_Event[i].transform.FindChild("Sprite").FindChild("Label").GetComponent<UILabel>().text = string.Empty + 3;
+                mButton_Event[i].transform.FindChild("Sprite").FindChild("Label").GetComponent<UILabel>().text = string.Empty + Integers.SHARE_GEM;
                 mButton_Event_On[i].SetActive(false);
 
 
@@ -81,7 +81,7 @@ public class Popup_Gem : BCLayer {
         int videoCnt = UserInfoManager.instance().getSaveVideoCnt();
         // Shows the count against the five-video daily cap, e.g. "2/5".
         Label_Video_Cnt.text = string.Format("{0}/5", videoCnt);
-        Label_Video_Reward.text = string.Format("{0}", 1);
+        Label_Video_Reward.text = string.Format("{0}", Integers.VIDEO_REWARD);
     }
 
     void OnEnable()
@@ -239,7 +239,7 @@ public class Popup_Gem : BCLayer {
         if(button.name.Equals("Free_5")) {
 
             // At five or more views the video is refused and isActionFree stays as it was.
-            if(UserInfoManager.instance().getSaveVideoCnt() >= 5) {
+            if(UserInfoManager.instance().getSaveVideoCnt() >= Integers.VIDEO_COUNT) {
                 Debug.LogError("비디오광고 5번 넘어감");
                 Base.Instance.showToast("비디오광고는 하루에 5번만 시청할 수 있습니다.");
 
@@ -288,29 +288,28 @@ public class Popup_Gem : BCLayer {
         isActionEventBtn = true;
 
         // Button names must be "Event_" and a number; the number is the event index 0 to 4.
-        int nNumber = int.Parse(button.name.Substring(6));
+        int eventIndex = int.Parse(button.name.Substring(6));
 
-        if (button.name.Equals("Event_" + nNumber))
+        if (button.name.Equals("Event_" + eventIndex))
         {
-            if (UserInfoManager.instance().getSaveEvent(nNumber))
+            if (UserInfoManager.instance().getSaveEvent(eventIndex))
             {
                 isActionEventBtn = false;
             }
             else {
                 isActionEventBtn = false;
                 
-                mEventIndex = nNumber;
+                mEventIndex = eventIndex;
                 EventLogic(mEventIndex);
             }
 
-            Debug.Log(nNumber + " : " + UserInfoManager.instance().getSaveEvent(nNumber));
+            Debug.Log(eventIndex + " : " + UserInfoManager.instance().getSaveEvent(eventIndex));
         }
 
         Base.Instance.SoundPlayBgmSE("SE", "se_button");
     }
 
     void EventLogic(int index) {
-        string msg = string.Empty;
         switch (index) {
             // Twitter share: posts a bundled image instead of a screenshot; the reward follows in
             // OnTwitterPost.
@@ -324,11 +323,11 @@ public class Popup_Gem : BCLayer {
             case 1: // 트위터 팔로우
                 // Link events pay on return to the app, in OnApplicationPause, not on any
                 // confirmation from the site.
-                isSendTwitterFlower = true;
+                isSendTwitterFollower = true;
                 Application.OpenURL("https://twitter.example/studio");
                 break;
             case 2: // 페이스북 좋아요
-                isSencdFacebookLike = true;
+                isSendFacebookLike = true;
                 Application.OpenURL("https://facebook.example/studio");
                 break;
             case 3: // 카카오 스토리 팔로우
@@ -354,7 +353,7 @@ public class Popup_Gem : BCLayer {
         Debug.Log("OnTwitterAuth : " + res.IsSucceeded);
         if (res.IsSucceeded)
         {
-            IsTwitterAuntifivated = true;
+            IsTwitterAuthenticated = true;
             isActionEventBtn = false;
 
             // The post is sent again here because the tap that started auth did not post.
@@ -383,7 +382,7 @@ public class Popup_Gem : BCLayer {
 
     private void TwitterTextSend(string message)
     {
-        if (!IsTwitterAuntifivated)
+        if (!IsTwitterAuthenticated)
         {
             // The guard is released before auth so the user can tap again if auth is dropped.
             isActionEventBtn = false;
@@ -395,7 +394,7 @@ public class Popup_Gem : BCLayer {
 
     private void TwitterSendImage(string message, Texture2D tex)
     {
-        if (!IsTwitterAuntifivated)
+        if (!IsTwitterAuthenticated)
         {
             SA_Singleton<SPTwitter>.Instance.AuthenticateUser();
             Debug.Log("AA");
@@ -417,9 +416,9 @@ public class Popup_Gem : BCLayer {
             Base.Instance.SoundPlayBgmSE("SE", "se_gem_add"); // 효과음
 
             UserInfoManager.instance().setSaveEvent(eventIndex);
-            UserInfoManager.instance().setAddGem(3); // 보석
+            UserInfoManager.instance().setAddGem(Integers.SHARE_GEM); // 보석
             Base.refresh();
-            Base.Instance.showToast(string.Format("{0} {1}", 3, "보석을 획득하였습니다!"));
+            Base.Instance.showToast(string.Format("{0} {1}", Integers.SHARE_GEM, "보석을 획득하였습니다!"));
             // Redraws the event buttons so the paid one shows as done.
             settingShareEventUI();
         }
@@ -440,17 +439,17 @@ public class Popup_Gem : BCLayer {
                 SNSReward(mEventIndex);
             }
 
-            if (isSencdFacebookLike)
+            if (isSendFacebookLike)
             {
                 isActionEventBtn = false;
-                isSencdFacebookLike = false;
+                isSendFacebookLike = false;
                 SNSReward(mEventIndex);
             }
 
-            if (isSendTwitterFlower)
+            if (isSendTwitterFollower)
             {
                 isActionEventBtn = false;
-                isSendTwitterFlower = false;
+                isSendTwitterFollower = false;
                 SNSReward(mEventIndex);
             }
 
@@ -473,8 +472,8 @@ public class Popup_Gem : BCLayer {
         // Read, add one, write back, e.g. 2 becomes 3 and the label shows "3/5".
         UserInfoManager.instance().setSaveVideoCnt(video_cnt + 1);
         Label_Video_Cnt.text = string.Format("{0}/5", UserInfoManager.instance().getSaveVideoCnt());
-        UserInfoManager.instance().setAddGem(1);
+        UserInfoManager.instance().setAddGem(Integers.VIDEO_REWARD);
         Base.refresh();
-        Base.Instance.showToast(string.Format("비디오광고 보상으로 {0} 보석을 획득했습니다!", 1));
+        Base.Instance.showToast(string.Format("비디오광고 보상으로 {0} 보석을 획득했습니다!", Integers.VIDEO_REWARD));
     }
 }

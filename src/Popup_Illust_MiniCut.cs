@@ -10,7 +10,7 @@ using System;
 /// </summary>
 public class Popup_Illust_MiniCut : BCLayer
 {
-	private bool IsTwitterAuntifivated = false;
+	private bool IsTwitterAuthenticated = false;
 
 	public GameObject Popup_Bg;
 	public GameObject mSprite_Img;
@@ -86,10 +86,10 @@ public class Popup_Illust_MiniCut : BCLayer
 		UserInfoManager.instance().setSaveIllust(imgName,true);
 		mImg_Type = type;
 		mImgName = imgName;
-		string[] mEpsodeList = mImgName.Split('_');
-		mType_Ep = int.Parse(mEpsodeList[2]);
-		mType_Ch = int.Parse(mEpsodeList[3]);
-		mType_No = int.Parse(mEpsodeList[4]);
+		string[] nameParts = mImgName.Split('_');
+		mType_Ep = int.Parse(nameParts[2]);
+		mType_Ch = int.Parse(nameParts[3]);
+		mType_No = int.Parse(nameParts[4]);
 	
 		Debug.Log("imgName : " + imgName + " 세이브 뭐냐 Twitter: " + UserInfoManager.instance().getSaveIllustShare("Twitter", mImgName) + " // Twitter_Illust : " + UserInfoManager.instance().getSaveIllustShare("Twitter_Illust", mImgName));
 		Sprite m_img = Singleton<AssetBundleManager>.Instance.getObject(mImgName, typeof(Sprite)) as Sprite;
@@ -247,7 +247,7 @@ public class Popup_Illust_MiniCut : BCLayer
 
 		if(!UserInfoManager.instance().getSaveIllustShare("Twitter_Illust", mImgName))
 		{
-			mBtn_Twitter.transform.FindChild("Gem").FindChild("Label").GetComponent<UILabel>().text = string.Format("{0}",  3);
+			mBtn_Twitter.transform.FindChild("Gem").FindChild("Label").GetComponent<UILabel>().text = string.Format("{0}",  Integers.SHARE_GEM);
 			mBtn_Twitter.transform.FindChild("Gem").gameObject.SetActive(true);
 		}else
 		{
@@ -283,7 +283,7 @@ public class Popup_Illust_MiniCut : BCLayer
 
 		string snsName = String.Format("share_sns_{0}_{1}_{2}", mType_Ep, mType_Ch, mType_No);
 		Debug.Log("snsName : " + snsName);
-		Sprite snsImg = (Sprite)Singleton<AssetBundleManager>.Instance.getObject(snsName, typeof(Sprite)) as Sprite;
+		Sprite snsImg = (Sprite)Singleton<AssetBundleManager>.Instance.getObject(snsName, typeof(Sprite));
 		Object_Share.SetActive(true);
 		// The time of day is appended so repeated posts differ in text.
 		string share_ment = string.Format("{0}\n{1}", "뭇남자들이라면 한 번쯤 생각했을 투명인간 되기!\n드디어 기회가 생겼다?! #투명인간김창식 #투명인간 #김창식 #prilero #미연시  " + (System.DateTime.Now.ToString ("HH-mm-ss")), "https://share.example/app");
@@ -355,10 +355,10 @@ public class Popup_Illust_MiniCut : BCLayer
 	{
 		Debug.Log("OnTwitterAuth : " + res.IsSucceeded);
 		if(res.IsSucceeded) {
-			IsTwitterAuntifivated = true;
+			IsTwitterAuthenticated = true;
 
 			string snsName = String.Format("share_sns_{0}_{1}_{2}", mType_Ep, mType_Ch, mType_No);
-			Sprite snsImg = (Sprite)Singleton<AssetBundleManager>.Instance.getObject(snsName, typeof(Sprite)) as Sprite;
+			Sprite snsImg = (Sprite)Singleton<AssetBundleManager>.Instance.getObject(snsName, typeof(Sprite));
 
 			string share_ment = string.Format("{0}\n{1}", "뭇남자들이라면 한 번쯤 생각했을 투명인간 되기!\n드디어 기회가 생겼다?! #투명인간김창식 #투명인간 #김창식 #prilero #미연시  " + (System.DateTime.Now.ToString ("HH-mm-ss")), "https://share.example/app");
 			TwitterSendImage(share_ment, snsImg);
@@ -380,7 +380,7 @@ public class Popup_Illust_MiniCut : BCLayer
 	/// </summary>
 	private void TwitterSendImage(string message, Sprite Image)
 	{
-		if(!IsTwitterAuntifivated) 
+		if(!IsTwitterAuthenticated) 
 		{
 			SA_Singleton<SPTwitter>.Instance.AuthenticateUser();
 			Debug.Log("AA");
@@ -405,16 +405,16 @@ public class Popup_Illust_MiniCut : BCLayer
 	{
 		if(mFacebook && !UserInfoManager.instance().getSaveIllustShare("Facebook", mImgName))
 		{
-			UserInfoManager.instance().setAddGem(3);
+			UserInfoManager.instance().setAddGem(Integers.SHARE_GEM);
 			UserInfoManager.instance().setSaveIllustShare("Facebook", mImgName, true);
-			Base.Instance.showToast(string.Format("{0} {1}", 3, "보석을 획득하였습니다!"));
+			Base.Instance.showToast(string.Format("{0} {1}", Integers.SHARE_GEM, "보석을 획득하였습니다!"));
 		}
 
 		if(!UserInfoManager.instance().getSaveIllustShare("Twitter_Illust", mImgName))
 		{
-			UserInfoManager.instance().setAddGem(3);
+			UserInfoManager.instance().setAddGem(Integers.SHARE_GEM);
 			UserInfoManager.instance().setSaveIllustShare("Twitter_Illust", mImgName, true);
-			Base.Instance.showToast(string.Format("{0} {1}", 3, "보석을 획득하였습니다!"));
+			Base.Instance.showToast(string.Format("{0} {1}", Integers.SHARE_GEM, "보석을 획득하였습니다!"));
 		}
 		Base.Instance.SoundPlayBgmSE ("SE", "se_gem_add");
 		Base.refresh();

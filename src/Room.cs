@@ -38,7 +38,7 @@ public class Room : MonoSingleton<Room>
     /// The array copies the statics at construction, so each Room starts its three bars at 0 and
     /// grows them in place during ProgressValue.
     /// </summary>
-    float[] CHARCTER_LOVE = new float[] { VALUE_1, VALUE_2, VALUE_3 };
+    float[] CHARACTER_LOVE = new float[] { VALUE_1, VALUE_2, VALUE_3 };
 
     bool isActionStory = false;
 
@@ -58,7 +58,7 @@ public class Room : MonoSingleton<Room>
         {
             if (i < 4)
             {
-                GameObject prefab = (GameObject)Instantiate(Prefab_Day);
+                GameObject prefab = Instantiate(Prefab_Day);
                 prefab.transform.parent = Object_Room.transform.FindChild("Month").FindChild("bg").transform;
                 prefab.transform.localPosition = new Vector3(0 + i * 87,0, 0);
                 prefab.transform.localScale = new Vector3(1, 1, 1);
@@ -72,7 +72,7 @@ public class Room : MonoSingleton<Room>
             }
             else
             {
-                GameObject prefab = (GameObject)Instantiate(Prefab_Day);
+                GameObject prefab = Instantiate(Prefab_Day);
                 prefab.transform.parent = Object_Room.transform.FindChild("Month").FindChild("bg").transform;
                 prefab.transform.localPosition = new Vector3(0 + (i - 4) * 87, -90, 0);
                 prefab.transform.localScale = new Vector3(1, 1, 1);
@@ -187,7 +187,7 @@ public class Room : MonoSingleton<Room>
 
         for (int i = 0; i < 3; ++i)
         {
-            GameObject prefab = (GameObject)Instantiate(Prefab_Love);
+            GameObject prefab = Instantiate(Prefab_Love);
             prefab.transform.parent = Object_Room.transform.FindChild("Love").FindChild("bg_").FindChild("bg_in").transform;
             prefab.transform.localPosition = new Vector3(0f, 0 + i * -112, 0);
             prefab.transform.transform.localScale = new Vector3(1, 1, 1);
@@ -245,23 +245,23 @@ public class Room : MonoSingleton<Room>
         yield return new WaitForEndOfFrame();
 
         int ep = RoomScene._instance.crrEpisode;
-        int[] _value = { UserInfoManager.instance().getSaveLovePoint(ep, 0) + chargeCharming, UserInfoManager.instance().getSaveLovePoint(ep, 1) + chargeCharming, UserInfoManager.instance().getSaveLovePoint(ep, 2) + chargeCharming };
-        float value_ = _value[char_index] * 0.01f;
+        int[] lovePoints = { UserInfoManager.instance().getSaveLovePoint(ep, 0) + chargeCharming, UserInfoManager.instance().getSaveLovePoint(ep, 1) + chargeCharming, UserInfoManager.instance().getSaveLovePoint(ep, 2) + chargeCharming };
+        float targetValue = lovePoints[char_index] * 0.01f;
 
         // Once the bar reaches the target it is set exactly; at 100 points or more it is held at
         // 1.
-        if (CHARCTER_LOVE[char_index] >= value_)
+        if (CHARACTER_LOVE[char_index] >= targetValue)
         {
-            Progress.GetComponent<UIProgressBar>().value = value_;
-            if (CHARCTER_LOVE[char_index] >= 1.0f)
+            Progress.GetComponent<UIProgressBar>().value = targetValue;
+            if (CHARACTER_LOVE[char_index] >= 1.0f)
             {
                 Progress.GetComponent<UIProgressBar>().value = 1.0f;
             }
         }
         else
         {
-            CHARCTER_LOVE[char_index] += 0.015f;
-            Progress.GetComponent<UIProgressBar>().value = CHARCTER_LOVE[char_index];
+            CHARACTER_LOVE[char_index] += 0.015f;
+            Progress.GetComponent<UIProgressBar>().value = CHARACTER_LOVE[char_index];
             yield return new WaitForSeconds(0.05f);
             // Each step starts a new coroutine, and the current one goes on to write the label for
             // every step.
@@ -271,13 +271,13 @@ public class Room : MonoSingleton<Room>
         string percent = string.Empty;
 
         // Points of 100 or more show as 100%.
-        if (_value[char_index] >= 100)
+        if (lovePoints[char_index] >= 100)
         {
             percent = "100%";
         }
         else
         {
-            percent = string.Format("{0}%", _value[char_index]);
+            percent = string.Format("{0}%", lovePoints[char_index]);
         }
 
         Label_Percent.GetComponent<UILabel>().text = percent;
@@ -367,9 +367,9 @@ public class Room : MonoSingleton<Room>
         MonoSingleton<Store>.Instance.mButton_Room.SetActive(false);
 
         mMyCham.SetActive(true);
-        float value_ = UserInfoManager.instance().getSaveCharming() * 0.01f;
+        float charmValue = UserInfoManager.instance().getSaveCharming() * 0.01f;
         // The charm bar is filled from the saved charm points divided by 100.
-        StartCoroutine(RoomScene.instance().ProgressCharmingRoomScene(value_));
+        StartCoroutine(RoomScene.instance().ProgressCharmingRoomScene(charmValue));
 
         MonoSingleton<Store>.Instance.mButton_Start_Now.SetActive(true);
         // In story-start mode the store tabs are hidden and the start button is shown;

@@ -153,17 +153,17 @@ public class RoomScene : Base
         List<xmlStroeData> list = new List<xmlStroeData>();
         list = XmlParser.Read<xmlStroeData>("Xml/Store/Closer", false, false);
 
-        int ccount = 0;
+        int equippedCount = 0;
         for (int i = 0; i < list.Count; i++)
         {
             if (UserInfoManager.instance().getSaveEquipCloser(i))
             {
-                ccount++;
+                equippedCount++;
             }
         }
 
         // An empty or fully unequipped list still leaves closer 0 equipped.
-        if (ccount <= 0)
+        if (equippedCount <= 0)
         {
             UserInfoManager.instance().setSaveEquipCloser(0, true);
         }
@@ -270,7 +270,7 @@ public class RoomScene : Base
             Store.Instance.onClickBackRoom();
             RoomSceneStoreCheck = false;
             // Invoked by name after 1 s to rerun the love UI once the return slide has begun.
-            Invoke("ABCD", 1f);
+            Invoke("InvokeLoveUI", 1f);
         }
         else
         {
@@ -278,7 +278,7 @@ public class RoomScene : Base
         }
     }
 
-    public void ABCD()
+    public void InvokeLoveUI()
     {
         StartCoroutine(Room.Instance.loveUICorutinue());
     }
@@ -289,12 +289,12 @@ public class RoomScene : Base
     /// </summary>
     public EventDelegate eventDelegateTemplate(GameObject objectParam, string eventName)
     {
-        EventDelegate delegate1 = new EventDelegate(this.gameObject.GetComponent<RoomScene>(), eventName);
-        EventDelegate.Parameter par = new EventDelegate.Parameter();
-        par.obj = objectParam;
-        par.expectedType = typeof(GameObject);
+        EventDelegate eventDelegate = new EventDelegate(this.gameObject.GetComponent<RoomScene>(), eventName);
+        EventDelegate.Parameter parameter = new EventDelegate.Parameter();
+        parameter.obj = objectParam;
+        parameter.expectedType = typeof(GameObject);
 
-        delegate1.parameters[0] = par;
-        return delegate1;
+        eventDelegate.parameters[0] = parameter;
+        return eventDelegate;
     }
 }

@@ -38,8 +38,8 @@ public class SpecialPotion : MonoSingleton<SpecialPotion>
 	List<xmlStroeData> mListDataPotion;
 
 	string mCharacter_L = string.Empty;
-	string mCharecter_C = string.Empty;
-	string mCharecter_R = string.Empty;
+	string mCharacter_C = string.Empty;
+	string mCharacter_R = string.Empty;
 
 	GameObject mTempTalkBox;
 	string mTempName = string.Empty;
@@ -90,7 +90,7 @@ public class SpecialPotion : MonoSingleton<SpecialPotion>
 
 		gameObject.SetActive (true);
 
-		mLabel_Price.text = 80.ToString ();
+		mLabel_Price.text = Integers.Price_Potion.ToString ();
 
 		if(mListPotion != null)
 		{
@@ -175,7 +175,7 @@ public class SpecialPotion : MonoSingleton<SpecialPotion>
 			// With the talk already seen, skips forward to the first entry of type 100 so the
 			// dialogue is not replayed; if the list has no such entry the loop runs past the end
 			// and throws.
-			while(mListPotion[mPotionIndex].type != 100)
+			while(mListPotion[mPotionIndex].type != Integers.XML_TYPE_STORY_END)
 			{
 				mPotionIndex++;	
 			}
@@ -185,13 +185,13 @@ public class SpecialPotion : MonoSingleton<SpecialPotion>
 		// shop view. Other types do nothing, and the screen waits for the next tap.
 		switch(mListPotion[mPotionIndex].type)
 		{
-			case 1000 :
+			case Integers.XML_TYPE_TALK :
 			{
 				potionLayout (mListPotion[mPotionIndex]);
 			}
 			break;
 						
-			case 100 :
+			case Integers.XML_TYPE_STORY_END :
 			{
 				// Saved first so that reopening the screen skips the dialogue via the branch in
 				// settingPotion.
@@ -211,7 +211,7 @@ public class SpecialPotion : MonoSingleton<SpecialPotion>
 				{
 					Potion_Before.SetActive(true);
 
-					mLabel_Before_Price.text = string.Empty + 80;
+					mLabel_Before_Price.text = string.Empty + Integers.Price_Potion;
 
 					Potion_After.SetActive(false);
 				}
@@ -295,9 +295,9 @@ public class SpecialPotion : MonoSingleton<SpecialPotion>
 				
 				if(!data.character_C.Equals(string.Empty))
 				{
-					if(mCharecter_C.Equals(string.Empty))
+					if(mCharacter_C.Equals(string.Empty))
 					{
-			    		mCharecter_C = data.character_C;
+			    		mCharacter_C = data.character_C;
 						
 						createTalkBox(data, data.talk_type, mTalkBox_C_M);
 					}
@@ -309,9 +309,9 @@ public class SpecialPotion : MonoSingleton<SpecialPotion>
 				
 				if(!data.character_R.Equals(string.Empty))
 				{
-					if(mCharecter_R.Equals(string.Empty))
+					if(mCharacter_R.Equals(string.Empty))
 					{
-			  			mCharecter_R = data.character_R;
+			  			mCharacter_R = data.character_R;
 						// 대화창 만들기 
 						createTalkBox(data, data.talk_type, mTalkBox_R_M);
 					}
@@ -345,9 +345,9 @@ public class SpecialPotion : MonoSingleton<SpecialPotion>
 
 				if(!data.character_C.Equals(string.Empty))
 				{
-					if(mCharecter_C.Equals(string.Empty))
+					if(mCharacter_C.Equals(string.Empty))
 					{
-			  			mCharecter_C = data.character_C;
+			  			mCharacter_C = data.character_C;
 
 						// 대화창 만들기 
 						createTalkBox(data, data.talk_type, mTalkBox_C_T);	
@@ -393,7 +393,7 @@ public class SpecialPotion : MonoSingleton<SpecialPotion>
 				}
 			}
 
-			if(mCharecter_C.Equals(string.Empty) && data.character_C.Equals(string.Empty))
+			if(mCharacter_C.Equals(string.Empty) && data.character_C.Equals(string.Empty))
 			{
 				Character_C.SetActive(false);
 			}
@@ -422,7 +422,7 @@ public class SpecialPotion : MonoSingleton<SpecialPotion>
 			}
 
 			
-			if(mCharecter_R.Equals(string.Empty) && data.character_R.Equals(string.Empty))
+			if(mCharacter_R.Equals(string.Empty) && data.character_R.Equals(string.Empty))
 			{
 				Character_R.SetActive(false);
 			}
@@ -616,7 +616,7 @@ public class SpecialPotion : MonoSingleton<SpecialPotion>
 
 		string name = changeName(data.name);
 
-		string tempPath = string.Empty;
+		string boxPath = string.Empty;
 
 
 		talkbox.transform.localPosition = Integers.CHARACTER_TALK_M_POSITION_INDEX[position];
@@ -625,14 +625,14 @@ public class SpecialPotion : MonoSingleton<SpecialPotion>
 
 		if(talk_type.Equals("M"))
 		{			
-			tempPath = string.Format("Image/TalkBox/M_{0}",name);
+			boxPath = string.Format("Image/TalkBox/M_{0}",name);
 		}
 		else
 		{
-			tempPath = string.Format("Image/TalkBox/T_{0}",name);			
+			boxPath = string.Format("Image/TalkBox/T_{0}",name);			
 		}
 		
-		talkbox.transform.FindChild("Box").GetComponent<UIButton>().normalSprite2D = Resources.Load<Sprite> (tempPath);
+		talkbox.transform.FindChild("Box").GetComponent<UIButton>().normalSprite2D = Resources.Load<Sprite> (boxPath);
 		
 		string tempMessage = string.Empty;
 
@@ -659,9 +659,9 @@ public class SpecialPotion : MonoSingleton<SpecialPotion>
 		// line becomes 26 characters.
 		if(data.message.Length <= 10)
 		{
-			string temp = new string(' ', 20);
+			string padding = new string(' ', 20);
 
-			tempMessage = string.Format("{0}{1}", tempMessage, temp);
+			tempMessage = string.Format("{0}{1}", tempMessage, padding);
 		}
 
 		talkbox.transform.FindChild("Box").FindChild("Name").GetComponent<UI2DSprite>().sprite2D = Resources.Load<Sprite> (namePath);
@@ -819,7 +819,7 @@ public class SpecialPotion : MonoSingleton<SpecialPotion>
 		Base.Instance.openPopup_BuySpecaiPotion(string.Empty, mEP, name, potion_img, price);
 	}
 
-	int next=0;
+	int nextPotionIndex=0;
 
 	/// <summary>
 	/// Each call reveals the next of up to three potion objects; after the third, further calls
@@ -830,20 +830,20 @@ public class SpecialPotion : MonoSingleton<SpecialPotion>
 		Potion_Before.SetActive(false);				
 		Potion_After.SetActive(true);			
 		
-		if(next == 0)
+		if(nextPotionIndex == 0)
 		{
 			Obj_Potion[0].SetActive(true);
 		}
-		else if(next == 1)
+		else if(nextPotionIndex == 1)
 		{
 			Obj_Potion[1].SetActive(true);
 		}
-		else if(next == 2)
+		else if(nextPotionIndex == 2)
 		{
 			Obj_Potion[2].SetActive(true);
 		}
 				
-		next++;
+		nextPotionIndex++;
 	}
 
 	public void onClickStory(GameObject button)
@@ -933,12 +933,12 @@ public class SpecialPotion : MonoSingleton<SpecialPotion>
 
 	private void openPopup_SpecailTry()
 	{
-		Popup_Room_DateTry Obj = (Popup_Room_DateTry) GameObject.Instantiate(Resources.Load<Popup_Room_DateTry>("Popup/Popup_Date_Try"));
-		Obj.transform.parent = transform;
-		Obj.transform.localScale = new Vector3(1f,1f,1f);
-		Obj.transform.localPosition = new Vector3(0f,0f,0f);
-		Obj.gameObject.SetActive(true);
+		Popup_Room_DateTry popup = GameObject.Instantiate(Resources.Load<Popup_Room_DateTry>("Popup/Popup_Date_Try"));
+		popup.transform.parent = transform;
+		popup.transform.localScale = new Vector3(1f,1f,1f);
+		popup.transform.localPosition = new Vector3(0f,0f,0f);
+		popup.gameObject.SetActive(true);
 		
-		BCSceneManager.Instance.CurrentScene().scene.GetComponent<BCScene>().AddLayer(Obj, "이래선... 여자친구가 생길 수가 없어...\n충전소를 이용해서라도 선물을 사줘보자!\n\n최선을 다해 노력해보는거야");
+		BCSceneManager.Instance.CurrentScene().scene.GetComponent<BCScene>().AddLayer(popup, "이래선... 여자친구가 생길 수가 없어...\n충전소를 이용해서라도 선물을 사줘보자!\n\n최선을 다해 노력해보는거야");
 	}	
 }

@@ -95,7 +95,7 @@ public class Store : MonoSingleton<Store> {
             mListCloser = new List<GameObject>();
             for(int i=0; i < mListDataCloser.Count;i++)
             {
-                GameObject clone = GameObject.Instantiate(mPrefab_Closer) as GameObject;
+                GameObject clone = GameObject.Instantiate(mPrefab_Closer);
                 clone.transform.parent = mStore_Closer_Grid.transform;
                 clone.transform.localPosition = new Vector3(0f,0f,0f);
                 clone.transform.localScale = new Vector3(1f,1f,1f);
@@ -176,7 +176,7 @@ public class Store : MonoSingleton<Store> {
     }
     
     private float myCharmFloat;
-    private int myCharmIndex = 0;
+    private int myCharmPercent = 0;
     
     /// <summary>
     /// Animates the charm bar in 0.01 steps, starting a new coroutine per step instead of looping.
@@ -268,10 +268,10 @@ public class Store : MonoSingleton<Store> {
         }
         else {
             Look_Change();
-            int index2 = int.Parse (name.Substring(7));
-            int index3 = 3 - index2;
-             Debug.Log ("index : " + index2 + "  index_ (3 - index): " + index3 + " mListDataCloser[index].closer_index : " + mListDataCloser[index3].closer_index);
-            string skinName = changeSkinName(mListDataCloser[index3].closer_index);
+            int nameIndex = int.Parse (name.Substring(7));
+            int index = 3 - nameIndex;
+             Debug.Log ("index : " + nameIndex + "  index_ (3 - index): " + index + " mListDataCloser[index].closer_index : " + mListDataCloser[index].closer_index);
+            string skinName = changeSkinName(mListDataCloser[index].closer_index);
             mSpine_Test.initialSkinName = skinName;
             mSpine_Test.Initialize (true);
             mSpine_Test.state.Complete += new Spine.AnimationState.CompleteDelegate (OnComplete);
@@ -368,7 +368,7 @@ public class Store : MonoSingleton<Store> {
             charUrl[2] = "img_girl_heroine3";
             for(int i=0; i < 3;i++)
             {
-                GameObject clone = GameObject.Instantiate(mPrefab_Present) as GameObject;
+                GameObject clone = GameObject.Instantiate(mPrefab_Present);
                 clone.transform.parent = mStore_Present_UI.transform;
                 // The three rows are stacked manually 210 units apart, with no grid involved.
                 clone.transform.localPosition = new Vector3(0f,0f+(i*-210f),0f);
@@ -437,7 +437,7 @@ public class Store : MonoSingleton<Store> {
             mListDataPotion = new List<xmlStroeData> ();
             mListDataPotion = XmlParser.Read <xmlStroeData>("Xml/Store/Potion", false, false);
             
-            GameObject clone = GameObject.Instantiate(mPrefab_Potion) as GameObject;
+            GameObject clone = GameObject.Instantiate(mPrefab_Potion);
             clone.transform.parent = mStore_Potion_UI.transform;
             clone.transform.localPosition = new Vector3(0f,0f,0f);
             clone.transform.localScale = new Vector3(1f,1f,1f);
@@ -487,14 +487,14 @@ public class Store : MonoSingleton<Store> {
     #endregion Potion
     private int toggleIndex = 0;
     
-    private int toggleNum(string button) {
-        if(button.Equals("Closer")) {
+    private int toggleNum(string buttonName) {
+        if(buttonName.Equals("Closer")) {
             return 0;
         }
-        else if(button.Equals("Present")) {
+        else if(buttonName.Equals("Present")) {
             return 1;
         }
-        else if(button.Equals("Potion")) {
+        else if(buttonName.Equals("Potion")) {
             return 2;
         }
         return 0;
@@ -505,11 +505,11 @@ public class Store : MonoSingleton<Store> {
         
         // Unknown button names map to 0, which equals the initial toggleIndex, so they are
         // ignored.
-        int number = toggleNum (button.name);
+        int clickedIndex = toggleNum (button.name);
         
         // Re-clicking the active tab returns early, so its data is not rebuilt and the charm
         // animation is not restarted.
-        if(number == toggleIndex) {
+        if(clickedIndex == toggleIndex) {
             return;
         }
         if(button.name.Equals("Closer")) {
@@ -517,12 +517,12 @@ public class Store : MonoSingleton<Store> {
             mButton_Toggle[0].GetComponent<UIToggle>().value = true;
             mButton_Toggle[1].GetComponent<UIToggle>().value = false;
             mButton_Toggle[2].GetComponent<UIToggle>().value = false;
-            myCharmIndex = UserInfoManager.instance().getSaveCharming();
+            myCharmPercent = UserInfoManager.instance().getSaveCharming();
             // Saved charm is an integer percent. For example 57 becomes 0.57 as the bar's target
             // fraction.
-            float crrFloat = myCharmIndex * 0.01f;
+            float crrFloat = myCharmPercent * 0.01f;
             StartCoroutine(ProgressCharmingStoreScene(crrFloat));
-            Debug.Log("my Charming : " + myCharmIndex + " // crrFloat : " + crrFloat);
+            Debug.Log("my Charming : " + myCharmPercent + " // crrFloat : " + crrFloat);
             
             
         }
@@ -540,7 +540,7 @@ public class Store : MonoSingleton<Store> {
             mButton_Toggle[2].GetComponent<UIToggle>().value = true;
         }
         // Recorded last, so a tab counts as active only after its UI is built.
-        toggleIndex = number;
+        toggleIndex = clickedIndex;
     }
     
     #region SideButtonAction
