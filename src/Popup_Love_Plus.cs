@@ -96,9 +96,9 @@ public class Popup_Love_Plus : BCLayer {
 
 	public void popupAnimation()
 	{
-		AnimationUtil.PopupScaleIn(Popup_In_Bg.gameObject, ()=>AAAA());
+		AnimationUtil.PopupScaleIn(Popup_In_Bg.gameObject, ()=>startProgressValue());
 	}
-	public void AAAA()
+	public void startProgressValue()
 	{
 		StartCoroutine(ProgressValue(mEpisode, mChIndex,mCrrLove,mPlusLove));
 	}
